@@ -1,0 +1,14 @@
+namespace NoModel
+{
+    /// <summary>
+    /// Holds only frequency settings; no transfer function here.
+    /// </summary>
+    class Plant
+    {
+        public double Fsw;
+        public double Fctrl;
+
+    }
+
+
+}

@@ -1,0 +1,127 @@
+using System;
+using Newtonsoft.Json;
+
+namespace ViennaRectifier_Model
+{
+    partial class Vienna
+    {
+        /// <summary>
+        /// Reads PLANT.MODEL from the JSON file, returns 1 if any field differs from the value held
+        /// before the call and 0 if all match, then recomputes the derived values from the new
+        /// fields.
+        /// </summary>
+        public int Read_Plant_JSON(string json_data_path)
+        {
+            int status = 0;
+
+            string i_data = System.IO.File.ReadAllText(json_data_path);
+
+            dynamic array = JsonConvert.DeserializeObject(i_data);
+
+            // Each field is compared before it is overwritten; reversing the order would make
+            // every comparison equal and always return 0.
+            if (Fsw != Convert.ToDouble(array.PLANT.MODEL.Fsw))
+            {
+                status = 1;
+            }
+            Fsw = Convert.ToDouble(array.PLANT.MODEL.Fsw);
+
+            if (Fctrl != Convert.ToDouble(array.PLANT.MODEL.Fctrl))
+            {
+                status = 1;
+            }
+            Fctrl = Convert.ToDouble(array.PLANT.MODEL.Fctrl);
+
+            if (Vin != Convert.ToDouble(array.PLANT.MODEL.Vin))
+            {
+                status = 1;
+            }
+            Vin = Convert.ToDouble(array.PLANT.MODEL.Vin);
+
+            if (Tuning != Convert.ToDouble(array.PLANT.MODEL.Tuning))
+            {
+                status = 1;
+            }
+            Tuning = Convert.ToDouble(array.PLANT.MODEL.Tuning);
+
+            if (Vout != Convert.ToDouble(array.PLANT.MODEL.Vout))
+            {
+                status = 1;
+            }
+            Vout = Convert.ToDouble(array.PLANT.MODEL.Vout);
+
+            if (Pout != Convert.ToDouble(array.PLANT.MODEL.Pout))
+            {
+                status = 1;
+            }
+            Pout = Convert.ToDouble(array.PLANT.MODEL.Pout);
+
+            if (Vout_SenseMax != Convert.ToDouble(array.PLANT.MODEL.Vout_SenseMax))
+            {
+                status = 1;
+            }
+            Vout_SenseMax = Convert.ToDouble(array.PLANT.MODEL.Vout_SenseMax);
+
+            if (I_SenseMax != Convert.ToDouble(array.PLANT.MODEL.I_SenseMax))
+            {
+                status = 1;
+            }
+            I_SenseMax = Convert.ToDouble(array.PLANT.MODEL.I_SenseMax);
+
+            if (Rfltr != Convert.ToDouble(array.PLANT.MODEL.Rfltr))
+            {
+                status = 1;
+            }
+            Rfltr = Convert.ToDouble(array.PLANT.MODEL.Rfltr);
+
+            if (Li != Convert.ToDouble(array.PLANT.MODEL.Li))
+            {
+                status = 1;
+            }
+            Li = Convert.ToDouble(array.PLANT.MODEL.Li);
+
+            if (Ri != Convert.ToDouble(array.PLANT.MODEL.Ri))
+            {
+                status = 1;
+            }
+            Ri = Convert.ToDouble(array.PLANT.MODEL.Ri);
+
+            if (Cf != Convert.ToDouble(array.PLANT.MODEL.Cf))
+            {
+                status = 1;
+            }
+            Cf = Convert.ToDouble(array.PLANT.MODEL.Cf);
+
+            if (Rcf != Convert.ToDouble(array.PLANT.MODEL.Rcf))
+            {
+                status = 1;
+            }
+            Rcf = Convert.ToDouble(array.PLANT.MODEL.Rcf);
+
+            if (Cfltr != Convert.ToDouble(array.PLANT.MODEL.Cfltr))
+            {
+                status = 1;
+            }
+            Cfltr = Convert.ToDouble(array.PLANT.MODEL.Cfltr);
+
+
+            Vref_ADC = 3.3;
+            // Sensing gains map full-scale to 1.0, e.g. Vout_SenseMax = 500 gives Kvo_gain = 0.002
+            // per volt.
+            Kvo_gain = 1.0 / Vout_SenseMax;
+            Kii_gain = 1.0 / I_SenseMax;
+
+            // Resistive load that draws Pout at Vout, e.g. 400 V and 4000 W give 40 ohms; Pout of
+            // zero gives infinity rather than an exception.
+            ZL = Vout * Vout / Pout;
+            wp_fltr = 1.0 / 1;
+            // Periods are reciprocals of the frequencies, e.g. Fsw = 100000 gives Tpwm = 10
+            // microseconds and Tcomp_dly = 5 microseconds.
+            Ts = 1 / Fctrl;
+            Tpwm = 1 / Fsw;
+            Tcomp_dly = 0.5 * Tpwm;
+
+            return status;
+        }
+    }
+}

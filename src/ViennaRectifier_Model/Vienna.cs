@@ -1,0 +1,138 @@
+using System;
+using System.Xml;
+
+
+namespace ViennaRectifier_Model
+{
+    internal partial class Vienna
+    {
+        #region PLANT VARIABLES
+        public double Fsw;                      // 低频开关频率  [Hz]
+        public double Ts;                       // 控制器采样周期
+        public double Fctrl;                    // 控制器采样频率
+        public double Vin;                      // 输入电压
+        public double Vout;                     // 输出电压
+        public double Pout;                     // 输出功率
+        public double Vref_ADC;                 // ADC模块基准电压
+        public double Vout_SenseMax;            // 电压采样最大值
+        public double I_SenseMax;               // 电流采样最大值
+        public double Li;                       // 滤波电感
+        public double Ri;                       // 滤波电感的串联电阻
+        public double Cf;                       // 谐振电容
+        public double Rcf;                      // 谐振电容的串联电阻
+        public double Rfltr;                    // 高频高通滤波电阻
+        public double Cfltr;                    // 高频高通滤波电容
+        public double ZL;                       // 自定义工作点的ZL
+        public double Tuning;                   // 设计参数, 整定时间
+        public double wp_fltr;                  // 高通滤波器结点
+        public double Tpwm;                     // [s]
+        public double Tcomp_dly;                // [s]
+        public double Kvo_gain;                 // RMS电压采样增益
+        public double Kii_gain;                 // RMS电流采样增益
+        public double PI_gain;                  // PI增益
+        public double z0_freq;                  // [Hz]
+        public double pi = 3.14159265359;       // π
+        #endregion
+
+
+        public Vienna()
+        {
+        }
+
+
+        /// <summary>
+        /// Reloads every plant parameter from the XML model and recomputes the derived gains and
+        /// periods. Returns 1 if any loaded value differs from the one held before the call, else
+        /// 0. On a fresh object every field starts at 0, so any nonzero value in the file gives 1.
+        /// </summary>
+        public int Read_Plant(string xml_data_path)
+        {
+            // Despite its name, a value of 1 means something changed.
+            int same = 0;
+            XmlDocument xmlDoc = new XmlDocument();
+            // With no resolver, external DTDs and entities named in the model file are not
+            // fetched.
+            xmlDoc.XmlResolver = null;
+            xmlDoc.Load(xml_data_path);
+
+            XmlNode oldFsw = xmlDoc.SelectSingleNode("/MODEL/PLANT/Fsw");
+            // This is an exact floating-point comparison, so the same number written differently
+            // in the file still compares equal once parsed.
+            if (Fsw != Convert.ToDouble(oldFsw.InnerText)) same = 1;
+            Fsw = Convert.ToDouble(oldFsw.InnerText);                    // 低频开关频率  [Hz]
+
+            XmlNode oldFctrl = xmlDoc.SelectSingleNode("/MODEL/PLANT/Fctrl");
+            if (Fctrl != Convert.ToDouble(oldFctrl.InnerText)) same = 1;
+            Fctrl = Convert.ToDouble(oldFctrl.InnerText);                // 控制器采样频率
+
+            XmlNode oldVin = xmlDoc.SelectSingleNode("/MODEL/PLANT/Vin");
+            if (Vin != Convert.ToDouble(oldVin.InnerText)) same = 1;
+            Vin = Convert.ToDouble(oldVin.InnerText);                    // 输入电压
+
+            XmlNode oldTuning = xmlDoc.SelectSingleNode("/MODEL/PLANT/Tuning");
+            if (Tuning != Convert.ToDouble(oldTuning.InnerText)) same = 1;
+            Tuning = Convert.ToDouble(oldTuning.InnerText);              // 整定时间
+
+            XmlNode oldVout = xmlDoc.SelectSingleNode("/MODEL/PLANT/Vout");
+            if (Vout != Convert.ToDouble(oldVout.InnerText)) same = 1;
+            Vout = Convert.ToDouble(oldVout.InnerText);                  // 输出电压
+
+            XmlNode oldPout = xmlDoc.SelectSingleNode("/MODEL/PLANT/Pout");
+            if (Pout != Convert.ToDouble(oldPout.InnerText)) same = 1;
+            Pout = Convert.ToDouble(oldPout.InnerText);                  // 输出功率
+
+            XmlNode oldVout_SenseMax = xmlDoc.SelectSingleNode("/MODEL/PLANT/Vout_SenseMax");
+            if (Vout_SenseMax != Convert.ToDouble(oldVout_SenseMax.InnerText)) same = 1;
+            Vout_SenseMax = Convert.ToDouble(oldVout_SenseMax.InnerText); // 电压采样最大值
+
+            XmlNode oldI_SenseMax = xmlDoc.SelectSingleNode("/MODEL/PLANT/I_SenseMax");
+            if (I_SenseMax != Convert.ToDouble(oldI_SenseMax.InnerText)) same = 1;
+            I_SenseMax = Convert.ToDouble(oldI_SenseMax.InnerText);      // 电流采样最大值
+
+            XmlNode oldRfltr = xmlDoc.SelectSingleNode("/MODEL/PLANT/Rfltr");
+            if (Rfltr != Convert.ToDouble(oldRfltr.InnerText)) same = 1;
+            Rfltr = Convert.ToDouble(oldRfltr.InnerText);                // 高频高通滤波电阻
+
+            XmlNode oldLi = xmlDoc.SelectSingleNode("/MODEL/PLANT/Li");
+            if (Li != Convert.ToDouble(oldLi.InnerText)) same = 1;
+            Li = Convert.ToDouble(oldLi.InnerText);                      // 滤波电感Li
+            
+            XmlNode oldRi = xmlDoc.SelectSingleNode("/MODEL/PLANT/Ri");
+            if (Ri != Convert.ToDouble(oldRi.InnerText)) same = 1;
+            Ri = Convert.ToDouble(oldRi.InnerText);                      // 滤波电感Li的串联电阻Ri
+
+            XmlNode oldCf = xmlDoc.SelectSingleNode("/MODEL/PLANT/Cf");
+            if (Cf != Convert.ToDouble(oldCf.InnerText)) same = 1;
+            Cf = Convert.ToDouble(oldCf.InnerText);                      // 谐振电容
+
+            XmlNode oldRcf = xmlDoc.SelectSingleNode("/MODEL/PLANT/Rcf");
+            if (Rcf != Convert.ToDouble(oldRcf.InnerText)) same = 1;
+            Rcf = Convert.ToDouble(oldRcf.InnerText);                    // 谐振电容Cf的串联电阻Rcf
+
+            XmlNode oldCfltr = xmlDoc.SelectSingleNode("/MODEL/PLANT/Cfltr");
+            if (Cfltr != Convert.ToDouble(oldCfltr.InnerText)) same = 1;
+            Cfltr = Convert.ToDouble(oldCfltr.InnerText);                // 高频高通滤波电容
+
+            // The derived values below are recomputed on every call and never feed into the
+            // returned flag.
+            Vref_ADC = 3.3;                                     // ADC模块基准电压
+            // A zero sense maximum gives an infinite gain instead of an exception. For example,
+            // 800 gives 0.00125.
+            Kvo_gain = 1 / Vout_SenseMax;                       // RMS电压采样增益
+            Kii_gain = 1 / I_SenseMax;                          // RMS电流采样增益
+            // This is the load resistance at rated power. For example, 800 V and 10000 W give
+            // 640000 / 10000 = 64 ohms. A Pout of 0 gives infinity.
+            ZL = Math.Pow(Vout, 2) / Pout;                      // 工作点的ZL
+            wp_fltr = 1;                                        // 高通滤波器结点
+            // Ts must follow the read of Fctrl. For example, 20000 Hz gives 50 µs.
+            Ts = 1 / Fctrl;
+            Tpwm = 1 / Fsw;
+            // The delay is half a switching period. For example, 10000 Hz gives Tpwm = 100 µs and
+            // a delay of 50 µs.
+            Tcomp_dly = 0.5 * Tpwm;
+            return same;
+        }
+
+    }
+
+}
