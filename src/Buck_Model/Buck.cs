@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 
 
 using System.Xml;
@@ -179,6 +181,67 @@ public int Read_Plant(string xml_data_path)
    
 
 
+    Compute_Dependent_Data();
+
+
+
+
+	
+	return(error);
+}
+
+// Same keys as Read_Plant, read from MODEL.PLANT of a project JSON; returns 1 when any value changed.
+public int Read_Plant_JSON(string json_data_path)
+{
+    int error = 0;
+    dynamic plant = JsonConvert.DeserializeObject(File.ReadAllText(json_data_path));
+    plant = plant.MODEL.PLANT;
+
+    if (Fsw != Convert.ToDouble(plant.Fsw)) error = 1;
+    Fsw = Convert.ToDouble(plant.Fsw);
+    if (Fctrl != Convert.ToDouble(plant.Fctrl)) error = 1;
+    Fctrl = Convert.ToDouble(plant.Fctrl);
+    if (Vin != Convert.ToDouble(plant.Vin)) error = 1;
+    Vin = Convert.ToDouble(plant.Vin);
+    if (Vout != Convert.ToDouble(plant.Vout)) error = 1;
+    Vout = Convert.ToDouble(plant.Vout);
+    if (Iout != Convert.ToDouble(plant.Iout)) error = 1;
+    Iout = Convert.ToDouble(plant.Iout);
+    if (Vout_SenseMax != Convert.ToDouble(plant.Vout_SenseMax)) error = 1;
+    Vout_SenseMax = Convert.ToDouble(plant.Vout_SenseMax);
+    if (Rds1 != Convert.ToDouble(plant.Rds1)) error = 1;
+    Rds1 = Convert.ToDouble(plant.Rds1);
+    if (Rds2 != Convert.ToDouble(plant.Rds2)) error = 1;
+    Rds2 = Convert.ToDouble(plant.Rds2);
+    if (L != Convert.ToDouble(plant.L)) error = 1;
+    L = Convert.ToDouble(plant.L);
+    if (DCR != Convert.ToDouble(plant.DCR)) error = 1;
+    DCR = Convert.ToDouble(plant.DCR);
+    if (Ccer != Convert.ToDouble(plant.Ccer)) error = 1;
+    Ccer = Convert.ToDouble(plant.Ccer);
+    if (Celec != Convert.ToDouble(plant.Celec)) error = 1;
+    Celec = Convert.ToDouble(plant.Celec);
+    if (ESRcer != Convert.ToDouble(plant.ESRcer)) error = 1;
+    ESRcer = Convert.ToDouble(plant.ESRcer);
+    if (ESLcer != Convert.ToDouble(plant.ESLcer)) error = 1;
+    ESLcer = Convert.ToDouble(plant.ESLcer);
+    if (ESRelec != Convert.ToDouble(plant.ESRelec)) error = 1;
+    ESRelec = Convert.ToDouble(plant.ESRelec);
+    if (ESLelec != Convert.ToDouble(plant.ESLelec)) error = 1;
+    ESLelec = Convert.ToDouble(plant.ESLelec);
+    if (Kpwm != Convert.ToDouble(plant.Kpwm)) error = 1;
+    Kpwm = Convert.ToDouble(plant.Kpwm);
+    if (Cfltr_a != Convert.ToDouble(plant.Cfltr_a)) error = 1;
+    Cfltr_a = Convert.ToDouble(plant.Cfltr_a);
+    if (Rfltr_a != Convert.ToDouble(plant.Rfltr_a)) error = 1;
+    Rfltr_a = Convert.ToDouble(plant.Rfltr_a);
+
+    Compute_Dependent_Data();
+    return(error);
+}
+
+private void Compute_Dependent_Data()
+{
     //compute dependent member data
     d=Vout/Vin;
     // Conduction-time weighted switch resistance. With Vin 12 and Vout 3.3, d = 0.275. With Rds1
@@ -193,12 +256,6 @@ public int Read_Plant(string xml_data_path)
     
     // Fctrl 100000 Hz gives Ts = 1e-5 s. Fctrl of 0 yields infinity.
     Ts=1/Fctrl;
-
-
-
-
-	
-	return(error);
 }
 		
 			

@@ -1,10 +1,12 @@
 namespace ILPFC_Model
 {
     using System;
+    using System.IO;
     using System.Numerics;
     using System.Xml;
+    using Newtonsoft.Json;
 
-    internal class ILPFC
+    internal partial class ILPFC
     {
         public double Fsw;              // Switching frequency (Hz)
         public double Fctrl;             // Control frequency (Hz)
@@ -208,6 +210,113 @@ namespace ILPFC_Model
                 dirty = 1;
             LoadType = Convert.ToDouble(node.InnerText);
 
+            Compute_Dependent_Data();
+
+            return dirty;
+        }
+
+        /// <summary>
+        /// Reads the keys of Read_Plant from MODEL.PLANT of a project JSON; returns 1 when any
+        /// value changed, else 0.
+        /// </summary>
+        public int Read_Plant_JSON(string json_data_path)
+        {
+            int dirty = 0;
+            dynamic plant = JsonConvert.DeserializeObject(File.ReadAllText(json_data_path));
+            plant = plant.MODEL.PLANT;
+
+            if (Fsw != Convert.ToDouble(plant.Fsw))
+                dirty = 1;
+            Fsw = Convert.ToDouble(plant.Fsw);
+            if (Fctrl != Convert.ToDouble(plant.Fctrl))
+                dirty = 1;
+            Fctrl = Convert.ToDouble(plant.Fctrl);
+            if (Vin != Convert.ToDouble(plant.Vin))
+                dirty = 1;
+            Vin = Convert.ToDouble(plant.Vin);
+            if (Tuning != Convert.ToDouble(plant.Tuning))
+                dirty = 1;
+            Tuning = Convert.ToDouble(plant.Tuning);
+            if (Vout != Convert.ToDouble(plant.Vout))
+                dirty = 1;
+            Vout = Convert.ToDouble(plant.Vout);
+            if (Iout != Convert.ToDouble(plant.Iout))
+                dirty = 1;
+            Iout = Convert.ToDouble(plant.Iout);
+            if (Pout != Convert.ToDouble(plant.Pout))
+                dirty = 1;
+            Pout = Convert.ToDouble(plant.Pout);
+            if (Vout_SenseMax != Convert.ToDouble(plant.Vout_SenseMax))
+                dirty = 1;
+            Vout_SenseMax = Convert.ToDouble(plant.Vout_SenseMax);
+            if (Vin_SenseMax != Convert.ToDouble(plant.Vin_SenseMax))
+                dirty = 1;
+            Vin_SenseMax = Convert.ToDouble(plant.Vin_SenseMax);
+            if (Il_SenseMax != Convert.ToDouble(plant.Il_SenseMax))
+                dirty = 1;
+            Il_SenseMax = Convert.ToDouble(plant.Il_SenseMax);
+            if (Rcs != Convert.ToDouble(plant.Rcs))
+                dirty = 1;
+            Rcs = Convert.ToDouble(plant.Rcs);
+            if (Ra != Convert.ToDouble(plant.Ra))
+                dirty = 1;
+            Ra = Convert.ToDouble(plant.Ra);
+            if (Rb != Convert.ToDouble(plant.Rb))
+                dirty = 1;
+            Rb = Convert.ToDouble(plant.Rb);
+            if (Rc != Convert.ToDouble(plant.Rc))
+                dirty = 1;
+            Rc = Convert.ToDouble(plant.Rc);
+            if (Rd != Convert.ToDouble(plant.Rd))
+                dirty = 1;
+            Rd = Convert.ToDouble(plant.Rd);
+            if (Re != Convert.ToDouble(plant.Re))
+                dirty = 1;
+            Re = Convert.ToDouble(plant.Re);
+            if (Rf != Convert.ToDouble(plant.Rf))
+                dirty = 1;
+            Rf = Convert.ToDouble(plant.Rf);
+            if (L != Convert.ToDouble(plant.L))
+                dirty = 1;
+            L = Convert.ToDouble(plant.L);
+            if (DCR != Convert.ToDouble(plant.DCR))
+                dirty = 1;
+            DCR = Convert.ToDouble(plant.DCR);
+            if (Celec != Convert.ToDouble(plant.Celec))
+                dirty = 1;
+            Celec = Convert.ToDouble(plant.Celec);
+            if (ESRelec != Convert.ToDouble(plant.ESRelec))
+                dirty = 1;
+            ESRelec = Convert.ToDouble(plant.ESRelec);
+            if (Kpwm != Convert.ToDouble(plant.Kpwm))
+                dirty = 1;
+            Kpwm = Convert.ToDouble(plant.Kpwm);
+            if (Cfltr_a != Convert.ToDouble(plant.Cfltr_a))
+                dirty = 1;
+            Cfltr_a = Convert.ToDouble(plant.Cfltr_a);
+            if (Cfltr_b != Convert.ToDouble(plant.Cfltr_b))
+                dirty = 1;
+            Cfltr_b = Convert.ToDouble(plant.Cfltr_b);
+            if (Cfltr_c != Convert.ToDouble(plant.Cfltr_c))
+                dirty = 1;
+            Cfltr_c = Convert.ToDouble(plant.Cfltr_c);
+            if (lcf != Convert.ToDouble(plant.lcf))
+                dirty = 1;
+            lcf = Convert.ToDouble(plant.lcf);
+            if (Interleave != Convert.ToDouble(plant.Interleave))
+                dirty = 1;
+            Interleave = Convert.ToDouble(plant.Interleave);
+            if (LoadType != Convert.ToDouble(plant.LoadType))
+                dirty = 1;
+            LoadType = Convert.ToDouble(plant.LoadType);
+
+            Compute_Dependent_Data();
+
+            return dirty;
+        }
+
+        private void Compute_Dependent_Data()
+        {
             // This is assigned rather than read from the file, so it never affects the returned
             // flag. Ks, Vbus_max and Vin_max all depend on it.
             Vref_ADC = 3.3; // Voltage reference of the ADC (V) [Academic Limitation] 
@@ -297,8 +406,6 @@ namespace ILPFC_Model
             // already hold. If either is 0, wn is 0 and Tsn is Infinity.
             wn = 2 * pi * 2 * GridFreq;
             Tsn = 1 / Fsn;
-
-            return dirty;
         }
     }
 

@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Xml;
 using System.Numerics;
+using Newtonsoft.Json;
 
 
 namespace Inverter_Model
@@ -248,35 +250,7 @@ namespace Inverter_Model
 
 
 
-            //ADC closed-loop gains
-            Vref_ADC = 3.30;  //We assume that the ADC outputs range from 0 to the ADC reference of 3.3
-            // These are the reciprocal full-scale sense values, which map the maximum sensed
-            // quantity to 1. For example, Vout_SenseMax = 500 gives 0.002. A zero in the file
-            // yields infinity.
-            Kvo_gain = 1.0 / Vout_SenseMax;
-            Kii_gain = 1.0 / I_SenseMax;
-
-            //Filter Inductor Load
-            ZL = Vout * Vout / Pout;
-
-            //Low pass filter cutoff frequency - 1 rad/s for normalization
-            wp_fltr = 1.0;      
-
-            //Compensator
-            Ts = 1.0 / Fctrl;
-            // Tcomp_dly is half a switching period. For example, Fsw = 20000 gives Tpwm = 50 us
-            // and a 25 us delay.
-            Tpwm = 1.0 / Fsw;
-            Tcomp_dly = 0.5 * Tpwm;
-
-
-            // These are the angular frequencies of the fundamental and the odd harmonics in rad/s.
-            // For example, 50 Hz gives wo_1H of about 314.16 and wo_3H of about 942.48.
-            wo_1H = 2.0 * pi * ACFreq;
-            wo_3H = 2.0 * pi * ACFreq * 3;
-            wo_5H = 2.0 * pi * ACFreq * 5;
-            wo_7H = 2.0 * pi * ACFreq * 7;
-            wo_9H = 2.0 * pi * ACFreq * 9;
+            Compute_Dependent_Data();
             // Grid-side inductor, notch and current-loop resonant settings are read only when
             // PLANT_MODE is exactly 2. In other modes these fields keep whatever an earlier call
             // left in them and do not affect the returned flag.
@@ -391,6 +365,201 @@ namespace Inverter_Model
 
 
             return data_changed_flag;
+        }
+
+        /// <summary>
+        /// Reads the keys of Read_Plant from MODEL.PLANT of a project JSON, those of PLANT_MODE 2
+        /// only in that mode; returns 1 when any value changed, else 0.
+        /// </summary>
+        public int Read_Plant_JSON(string json_data_path)
+        {
+            int data_changed_flag = 0;
+            dynamic plant = JsonConvert.DeserializeObject(File.ReadAllText(json_data_path));
+            plant = plant.MODEL.PLANT;
+
+            if (Fsw != Convert.ToDouble(plant.Fsw))
+                data_changed_flag = 1;
+            Fsw = Convert.ToDouble(plant.Fsw);
+            if (Fctrl != Convert.ToDouble(plant.Fctrl))
+                data_changed_flag = 1;
+            Fctrl = Convert.ToDouble(plant.Fctrl);
+            if (Vin != Convert.ToDouble(plant.Vin))
+                data_changed_flag = 1;
+            Vin = Convert.ToDouble(plant.Vin);
+            if (Tuning != Convert.ToDouble(plant.Tuning))
+                data_changed_flag = 1;
+            Tuning = Convert.ToDouble(plant.Tuning);
+            if (Vout != Convert.ToDouble(plant.Vout))
+                data_changed_flag = 1;
+            Vout = Convert.ToDouble(plant.Vout);
+            if (Pout != Convert.ToDouble(plant.Pout))
+                data_changed_flag = 1;
+            Pout = Convert.ToDouble(plant.Pout);
+            if (Vout_SenseMax != Convert.ToDouble(plant.Vout_SenseMax))
+                data_changed_flag = 1;
+            Vout_SenseMax = Convert.ToDouble(plant.Vout_SenseMax);
+            if (I_SenseMax != Convert.ToDouble(plant.I_SenseMax))
+                data_changed_flag = 1;
+            I_SenseMax = Convert.ToDouble(plant.I_SenseMax);
+            if (Rfltr != Convert.ToDouble(plant.Rfltr))
+                data_changed_flag = 1;
+            Rfltr = Convert.ToDouble(plant.Rfltr);
+            if (Li != Convert.ToDouble(plant.Li))
+                data_changed_flag = 1;
+            Li = Convert.ToDouble(plant.Li);
+            if (Ri != Convert.ToDouble(plant.Ri))
+                data_changed_flag = 1;
+            Ri = Convert.ToDouble(plant.Ri);
+            if (Cf != Convert.ToDouble(plant.Cf))
+                data_changed_flag = 1;
+            Cf = Convert.ToDouble(plant.Cf);
+            if (Rcf != Convert.ToDouble(plant.Rcf))
+                data_changed_flag = 1;
+            Rcf = Convert.ToDouble(plant.Rcf);
+            if (Cfltr != Convert.ToDouble(plant.Cfltr))
+                data_changed_flag = 1;
+            Cfltr = Convert.ToDouble(plant.Cfltr);
+            if (SensingOption != Convert.ToDouble(plant.SensingOption))
+                data_changed_flag = 1;
+            SensingOption = Convert.ToDouble(plant.SensingOption);
+            if (PLANT_MODE != Convert.ToDouble(plant.PLANT_MODE))
+                data_changed_flag = 1;
+            PLANT_MODE = Convert.ToDouble(plant.PLANT_MODE);
+            if (ACFreq != Convert.ToDouble(plant.AC_Freq))
+                data_changed_flag = 1;
+            ACFreq = Convert.ToDouble(plant.AC_Freq);
+            if (KpV_1H != Convert.ToDouble(plant.KpV_1H))
+                data_changed_flag = 1;
+            KpV_1H = Convert.ToDouble(plant.KpV_1H);
+            if (KiV_1H != Convert.ToDouble(plant.KiV_1H))
+                data_changed_flag = 1;
+            KiV_1H = Convert.ToDouble(plant.KiV_1H);
+            if (wrcV_1H != Convert.ToDouble(plant.wrcV_1H))
+                data_changed_flag = 1;
+            wrcV_1H = Convert.ToDouble(plant.wrcV_1H);
+            if (KiV_3H != Convert.ToDouble(plant.KiV_3H))
+                data_changed_flag = 1;
+            KiV_3H = Convert.ToDouble(plant.KiV_3H);
+            if (wrcV_3H != Convert.ToDouble(plant.wrcV_3H))
+                data_changed_flag = 1;
+            wrcV_3H = Convert.ToDouble(plant.wrcV_3H);
+            if (KiV_5H != Convert.ToDouble(plant.KiV_5H))
+                data_changed_flag = 1;
+            KiV_5H = Convert.ToDouble(plant.KiV_5H);
+            if (wrcV_5H != Convert.ToDouble(plant.wrcV_5H))
+                data_changed_flag = 1;
+            wrcV_5H = Convert.ToDouble(plant.wrcV_5H);
+            if (KiV_7H != Convert.ToDouble(plant.KiV_7H))
+                data_changed_flag = 1;
+            KiV_7H = Convert.ToDouble(plant.KiV_7H);
+            if (wrcV_7H != Convert.ToDouble(plant.wrcV_7H))
+                data_changed_flag = 1;
+            wrcV_7H = Convert.ToDouble(plant.wrcV_7H);
+            if (SDFM_FltrOrder != Convert.ToDouble(plant.SDFMFltrOrder))
+                data_changed_flag = 1;
+            SDFM_FltrOrder = Convert.ToDouble(plant.SDFMFltrOrder);
+            if (SDFM_OSR != Convert.ToDouble(plant.SDFMOSR))
+                data_changed_flag = 1;
+            SDFM_OSR = Convert.ToDouble(plant.SDFMOSR);
+            if (SDFM_Freq != Convert.ToDouble(plant.SDFMCLKFREQ))
+                data_changed_flag = 1;
+            SDFM_Freq = Convert.ToDouble(plant.SDFMCLKFREQ);
+
+            Compute_Dependent_Data();
+            if (PLANT_MODE == 2)
+            {
+                if (Lg != Convert.ToDouble(plant.Lg))
+                    data_changed_flag = 1;
+                Lg = Convert.ToDouble(plant.Lg);
+                if (Rg != Convert.ToDouble(plant.DCR_Lg))
+                    data_changed_flag = 1;
+                Rg = Convert.ToDouble(plant.DCR_Lg);
+                if (notch_c1 != Convert.ToDouble(plant.notch_c1))
+                    data_changed_flag = 1;
+                notch_c1 = Convert.ToDouble(plant.notch_c1);
+                if (notch_c2 != Convert.ToDouble(plant.notch_c2))
+                    data_changed_flag = 1;
+                notch_c2 = Convert.ToDouble(plant.notch_c2);
+                if (notch_freq != Convert.ToDouble(plant.lcl_res_freq))
+                    data_changed_flag = 1;
+                notch_freq = Convert.ToDouble(plant.lcl_res_freq);
+                if (KpI_1H != Convert.ToDouble(plant.KpI_1H))
+                    data_changed_flag = 1;
+                KpI_1H = Convert.ToDouble(plant.KpI_1H);
+                if (KiI_1H != Convert.ToDouble(plant.KiI_1H))
+                    data_changed_flag = 1;
+                KiI_1H = Convert.ToDouble(plant.KiI_1H);
+                if (wrcI_1H != Convert.ToDouble(plant.wrcI_1H))
+                    data_changed_flag = 1;
+                wrcI_1H = Convert.ToDouble(plant.wrcI_1H);
+                if (KiI_3H != Convert.ToDouble(plant.KiI_3H))
+                    data_changed_flag = 1;
+                KiI_3H = Convert.ToDouble(plant.KiI_3H);
+                if (wrcI_3H != Convert.ToDouble(plant.wrcI_3H))
+                    data_changed_flag = 1;
+                wrcI_3H = Convert.ToDouble(plant.wrcI_3H);
+                if (KiI_5H != Convert.ToDouble(plant.KiI_5H))
+                    data_changed_flag = 1;
+                KiI_5H = Convert.ToDouble(plant.KiI_5H);
+                if (wrcI_5H != Convert.ToDouble(plant.wrcI_5H))
+                    data_changed_flag = 1;
+                wrcI_5H = Convert.ToDouble(plant.wrcI_5H);
+                if (KiI_7H != Convert.ToDouble(plant.KiI_7H))
+                    data_changed_flag = 1;
+                KiI_7H = Convert.ToDouble(plant.KiI_7H);
+                if (wrcI_7H != Convert.ToDouble(plant.wrcI_7H))
+                    data_changed_flag = 1;
+                wrcI_7H = Convert.ToDouble(plant.wrcI_7H);
+                if (KiI_9H != Convert.ToDouble(plant.KiI_9H))
+                    data_changed_flag = 1;
+                KiI_9H = Convert.ToDouble(plant.KiI_9H);
+                if (wrcI_9H != Convert.ToDouble(plant.wrcI_9H))
+                    data_changed_flag = 1;
+                wrcI_9H = Convert.ToDouble(plant.wrcI_9H);
+                if (PI_gain != Convert.ToDouble(plant.PI_gain))
+                    data_changed_flag = 1;
+                PI_gain = Convert.ToDouble(plant.PI_gain);
+                if (z0_freq != Convert.ToDouble(plant.z0_freq))
+                    data_changed_flag = 1;
+                z0_freq = Convert.ToDouble(plant.z0_freq);
+
+                Kvo_gain = 1.0 / Vin;
+            }
+
+            return data_changed_flag;
+        }
+
+        private void Compute_Dependent_Data()
+        {
+            //ADC closed-loop gains
+            Vref_ADC = 3.30;  //We assume that the ADC outputs range from 0 to the ADC reference of 3.3
+            // These are the reciprocal full-scale sense values, which map the maximum sensed
+            // quantity to 1. For example, Vout_SenseMax = 500 gives 0.002. A zero in the file
+            // yields infinity.
+            Kvo_gain = 1.0 / Vout_SenseMax;
+            Kii_gain = 1.0 / I_SenseMax;
+
+            //Filter Inductor Load
+            ZL = Vout * Vout / Pout;
+
+            //Low pass filter cutoff frequency - 1 rad/s for normalization
+            wp_fltr = 1.0;      
+
+            //Compensator
+            Ts = 1.0 / Fctrl;
+            // Tcomp_dly is half a switching period. For example, Fsw = 20000 gives Tpwm = 50 us
+            // and a 25 us delay.
+            Tpwm = 1.0 / Fsw;
+            Tcomp_dly = 0.5 * Tpwm;
+
+
+            // These are the angular frequencies of the fundamental and the odd harmonics in rad/s.
+            // For example, 50 Hz gives wo_1H of about 314.16 and wo_3H of about 942.48.
+            wo_1H = 2.0 * pi * ACFreq;
+            wo_3H = 2.0 * pi * ACFreq * 3;
+            wo_5H = 2.0 * pi * ACFreq * 5;
+            wo_7H = 2.0 * pi * ACFreq * 7;
+            wo_9H = 2.0 * pi * ACFreq * 9;
         }
     }
 }

@@ -334,12 +334,6 @@ namespace ParseJSON
         public long Z0Freq { get; set; }
     }
 
-    /// <summary>
-    /// Each member stands for one exact string held in the Ti field; TiConverter maps between them
-    /// in both directions.
-    /// </summary>
-    public enum Ti { The00002, The00025, The1E06 };
-
     public static class Serialize
     {
         /// <summary>

@@ -20,7 +20,6 @@ using Abt.Controls.SciChart.Visuals.Annotations;
 using Abt.Controls.SciChart.Visuals.Axes;
 using Abt.Controls.SciChart.Visuals.RenderableSeries;
 using Abt.Controls.SciChart.Utility;
-using Abt.Controls.SciChart.Services;
 
 using Buck_Model;
 using ILPFC_Model;

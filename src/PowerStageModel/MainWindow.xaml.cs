@@ -6,7 +6,6 @@ using Abt.Controls.SciChart;
 using Abt.Controls.SciChart.Model.DataSeries;
 using Abt.Controls.SciChart.Visuals;
 using Abt.Controls.SciChart.Visuals.Axes;
-using Abt.Controls.SciChart.Visuals.Axes.LabelProviders;
 using Abt.Controls.SciChart.Visuals.RenderableSeries;
 using Microsoft.Win32;
 using System.Diagnostics;

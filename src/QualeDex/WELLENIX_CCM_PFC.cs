@@ -3,7 +3,7 @@ using System.Xml;
 
 namespace QualeDex
 {
-    class WELLENIX_CCM_PFC
+    partial class WELLENIX_CCM_PFC
     {
         //Global Analog Blocks Parameter
         public double Fsw = 0, Ts = 0;

@@ -6,30 +6,9 @@ using System.Numerics;
 
 namespace TINV_Model {
     partial class TINV {
-        public double Ts;
-        public double Vbus;
-        public double Vgrid_rms;
-        public double Li;
-        public double Ri;
-        public double Lg;
-        public double Rg;
-        public double Cf;
-        public double Rf;
-        public double Co;
-        public double Ro;
-        public double Rfltr;
-        public double Cfltr;
-        public double RL;
-        public double Tuning;
-        public double Tpwm;
-        public double Kvbus_gain;
-        public double Ki_gain;
-        public double pi;
-
         /// <summary>
         /// Fills Freq_Response_Plant[i] for each Freq_Array[i] up to array_length; both arrays must
-        /// hold at least that many entries. pi is a field, so it must be set first or every s1 is
-        /// zero.
+        /// hold at least that many entries.
         /// </summary>
         public void CreatePlantFRA(int array_length, double[] Freq_Array, Complex[] Freq_Response_Plant) {
 

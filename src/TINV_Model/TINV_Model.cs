@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Windows.Media.Media3D;
 using System.Windows.Controls;
 using Newtonsoft.Json;
@@ -57,5 +59,79 @@ namespace TINV_Model
         /// </summary>
         public double pi = 3.14159265359;
         #endregion
+
+        /// <summary>
+        /// Reads the plant from MODEL.PLANT of a project JSON and derives what CreatePlantFRA
+        /// reads; returns 1 when any value changed since the last read, else 0.
+        /// </summary>
+        public int Read_Plant_JSON(string json_data_path)
+        {
+            int flag = 0;
+            dynamic plant = JsonConvert.DeserializeObject(File.ReadAllText(json_data_path));
+            plant = plant.MODEL.PLANT;
+
+            if (Fsw != Convert.ToDouble(plant.Fsw))
+                flag = 1;
+            Fsw = Convert.ToDouble(plant.Fsw);
+            if (Fctrl != Convert.ToDouble(plant.Fctrl))
+                flag = 1;
+            Fctrl = Convert.ToDouble(plant.Fctrl);
+            if (Tuning != Convert.ToDouble(plant.Tuning))
+                flag = 1;
+            Tuning = Convert.ToDouble(plant.Tuning);
+            if (Vbus != Convert.ToDouble(plant.Vbus))
+                flag = 1;
+            Vbus = Convert.ToDouble(plant.Vbus);
+            if (Vgrid_rms != Convert.ToDouble(plant.Vgrid_rms))
+                flag = 1;
+            Vgrid_rms = Convert.ToDouble(plant.Vgrid_rms);
+            if (Pout != Convert.ToDouble(plant.Pout))
+                flag = 1;
+            Pout = Convert.ToDouble(plant.Pout);
+            if (Vbus_SenseMax != Convert.ToDouble(plant.Vbus_SenseMax))
+                flag = 1;
+            Vbus_SenseMax = Convert.ToDouble(plant.Vbus_SenseMax);
+            if (Iinv_SenseMax != Convert.ToDouble(plant.Iinv_SenseMax))
+                flag = 1;
+            Iinv_SenseMax = Convert.ToDouble(plant.Iinv_SenseMax);
+            if (Li != Convert.ToDouble(plant.Li))
+                flag = 1;
+            Li = Convert.ToDouble(plant.Li);
+            if (Ri != Convert.ToDouble(plant.Ri))
+                flag = 1;
+            Ri = Convert.ToDouble(plant.Ri);
+            if (Lg != Convert.ToDouble(plant.Lg))
+                flag = 1;
+            Lg = Convert.ToDouble(plant.Lg);
+            if (Rg != Convert.ToDouble(plant.Rg))
+                flag = 1;
+            Rg = Convert.ToDouble(plant.Rg);
+            if (Cf != Convert.ToDouble(plant.Cf))
+                flag = 1;
+            Cf = Convert.ToDouble(plant.Cf);
+            if (Rf != Convert.ToDouble(plant.Rf))
+                flag = 1;
+            Rf = Convert.ToDouble(plant.Rf);
+            if (Co != Convert.ToDouble(plant.Co))
+                flag = 1;
+            Co = Convert.ToDouble(plant.Co);
+            if (Ro != Convert.ToDouble(plant.Ro))
+                flag = 1;
+            Ro = Convert.ToDouble(plant.Ro);
+            if (Rfltr != Convert.ToDouble(plant.Rfltr))
+                flag = 1;
+            Rfltr = Convert.ToDouble(plant.Rfltr);
+            if (Cfltr != Convert.ToDouble(plant.Cfltr))
+                flag = 1;
+            Cfltr = Convert.ToDouble(plant.Cfltr);
+
+            Ts = 1.0 / Fctrl;
+            Tpwm = 1.0 / Fsw;
+            Kvbus_gain = 1.0 / Vbus_SenseMax;
+            Ki_gain = 1.0 / Iinv_SenseMax;
+            RL = Vbus * Vbus / Pout;
+
+            return flag;
+        }
     }
 }
