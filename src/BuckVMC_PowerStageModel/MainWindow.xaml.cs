@@ -182,6 +182,7 @@ namespace BuckVMC_PowerStageModel {
 
 
         private void StartDispatcher() {
+            dispatcherTimer.Start();
         }
         private void OnDispatcherTimer(Object sender, EventArgs e)
         {
@@ -253,20 +254,22 @@ namespace BuckVMC_PowerStageModel {
                 // 1. Update XML Node for Comp_Num's Compensator Coefficients 
                 comp1.Write_Comp(Plant_XML_Data_path, COMP_NUM);
 
-                // 2. write MODEL_STYLE, COMP_NUM and SFRAPATH
+                // 2. write MODEL_STYLE, COMP_NUM, SFRAPATH and COMP_STYLE
                 XmlDocument doc = new XmlDocument();
                 // A null resolver stops XmlDocument from fetching external DTDs or entities while
                 // loading.
                 doc.XmlResolver = null;
                 doc.Load(Plant_XML_Data_path);
                 XmlNode node = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/MODEL_STYLE");
-                // These three nodes must already exist; SelectSingleNode returns null for a
+                // These nodes must already exist; SelectSingleNode returns null for a
                 // missing node and the assignment would throw.
                 node.InnerText = Convert.ToString(MODEL_STYLE);
                 node = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/COMP_NUM");
                 node.InnerText = Convert.ToString(COMP_NUM);
                 node = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/SFRAPATH");
                 node.InnerText = Convert.ToString(SFRAPATH);
+                node = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/COMP_STYLE");
+                node.InnerText = Convert.ToString(comp1.TUNING);
                 doc.Save(Plant_XML_Data_path);
             }
         }

@@ -198,10 +198,14 @@ namespace PowerStageModel
 
             // Project-backed modes, PowerSUITE or SFRA tuning: load plant, compensator and control
             // frequency from the project file, then enable plant and open-loop curves and saving.
+            // Only a Comp.xml found at start leaves the JSON path empty; it is read as XML.
             if ((int)enumCompDesignerGUIMode.COMPENSATOR_DESIGN_ONLY != CompensationDesignerMode)
             {
 
-                ReadJSON();
+                if (Plant_JSON_Data_path != null)
+                    ReadJSON();
+                else
+                    ReadXML();
 
                 ShowOLCurves = 1;
                 ShowPlantCurves = 1;
@@ -516,10 +520,13 @@ namespace PowerStageModel
             BodePlot2.ZoomExtentsX();
 
 
-            // The timer polls the project JSON every 2 seconds so that changes made by another
+            // The timer polls the project file every 2 seconds so that changes made by another
             // tool are picked up. It fires only after Start is called.
             dispatcherTimer = new DispatcherTimer();
-            dispatcherTimer.Tick += new EventHandler(OnDispatcherTimer_JSON);
+            if (Plant_JSON_Data_path != null)
+                dispatcherTimer.Tick += new EventHandler(OnDispatcherTimer_JSON);
+            else
+                dispatcherTimer.Tick += new EventHandler(OnDispatcherTimer);
             dispatcherTimer.Interval = new TimeSpan(0, 0, 2);
 
             StartDispatcher();
@@ -600,6 +607,7 @@ namespace PowerStageModel
 
         private void StartDispatcher()
         {
+            dispatcherTimer.Start();
         }
 
 
@@ -927,6 +935,10 @@ namespace PowerStageModel
                     my_TINV.Read_Plant_JSON(Plant_JSON_Data_path);
                     Fctrl = my_TINV.Fctrl;
                     break;
+                case (int)enumPowerSUITE_PLantID.NO_PLANT:
+                    my_NoModel.Read_Plant_JSON(Plant_JSON_Data_path);
+                    Fctrl = my_NoModel.Fctrl;
+                    break;
                 default:
                     break;
             }
@@ -1054,7 +1066,9 @@ namespace PowerStageModel
 
         private void ButtonClick_UpdateJSON(object sender, RoutedEventArgs e)
         {
-            if (PROJNONMODIFIABLE == 0)
+            if (Plant_JSON_Data_path == null)
+                ButtonClick_UpdateXML(sender, e);
+            else if (PROJNONMODIFIABLE == 0)
                 UpdateJSON();
             else
                 MessageBox.Show("To change coefficient, please select the solution from the Solution Adapter");
@@ -1409,7 +1423,10 @@ namespace PowerStageModel
             {
                 // Switching compensator number reloads that compensator's coefficients and style
                 // from the project file. Unsaved edits to the previous compensator are discarded.
-                Designed_Comp.Read_Comp_JSON(Plant_JSON_Data_path, COMP_NUM-1);
+                if (Plant_JSON_Data_path != null)
+                    Designed_Comp.Read_Comp_JSON(Plant_JSON_Data_path, COMP_NUM-1);
+                else
+                    Designed_Comp.Read_Comp(Plant_XML_Data_path, COMP_NUM);
                 COMP_STYLE = Designed_Comp.TUNING;
             }
             UpdateGraph();

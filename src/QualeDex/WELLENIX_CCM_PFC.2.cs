@@ -16,92 +16,92 @@ namespace QualeDex{
         {
             int json_read_ack = 0;
             String JSON_text = File.ReadAllText(json_data_path);
-            // The dynamic result lets each field be read by path PLANT.MODEL.<name>, so key names
+            // The dynamic result lets each field be read by path MODEL.PLANT.<name>, so key names
             // must match exactly.
             dynamic arrays = JsonConvert.DeserializeObject(JSON_text);
 
             // Each field is compared before it is overwritten, so the comparison sees the old
             // value; swapping the two steps would always report no change.
-            if (Fsw != Convert.ToDouble(arrays.PLANT.MODEL.Fsw))
+            if (Fsw != Convert.ToDouble(arrays.MODEL.PLANT.Fsw))
             {
                 json_read_ack = 1;
             }
-            Fsw = Convert.ToDouble(arrays.PLANT.MODEL.Fsw);
-            if (Fctrl != Convert.ToDouble(arrays.PLANT.MODEL.Fctrl))
+            Fsw = Convert.ToDouble(arrays.MODEL.PLANT.Fsw);
+            if (Fctrl != Convert.ToDouble(arrays.MODEL.PLANT.Fctrl))
             {
                 json_read_ack = 1;
             }
-            Fctrl = Convert.ToDouble(arrays.PLANT.MODEL.Fctrl);
-            if (Interleaving != Convert.ToDouble(arrays.PLANT.MODEL.Interleaving))
+            Fctrl = Convert.ToDouble(arrays.MODEL.PLANT.Fctrl);
+            if (Interleaving != Convert.ToDouble(arrays.MODEL.PLANT.Interleaving))
             {
                 json_read_ack = 1;
             }
-            Interleaving = Convert.ToDouble(arrays.PLANT.MODEL.Interleaving);
-            if (Tuning != Convert.ToDouble(arrays.PLANT.MODEL.Tuning))
+            Interleaving = Convert.ToDouble(arrays.MODEL.PLANT.Interleaving);
+            if (Tuning != Convert.ToDouble(arrays.MODEL.PLANT.Tuning))
             {
                 json_read_ack = 1;
             }
-            Tuning = Convert.ToDouble(arrays.PLANT.MODEL.Tuning);
-            if (Vin != Convert.ToDouble(arrays.PLANT.MODEL.Vin))
+            Tuning = Convert.ToDouble(arrays.MODEL.PLANT.Tuning);
+            if (Vin != Convert.ToDouble(arrays.MODEL.PLANT.Vin))
             {
                 json_read_ack = 1;
             }
-            Vin = Convert.ToDouble(arrays.PLANT.MODEL.Vin);
-            if (Vout != Convert.ToDouble(arrays.PLANT.MODEL.Vout))
+            Vin = Convert.ToDouble(arrays.MODEL.PLANT.Vin);
+            if (Vout != Convert.ToDouble(arrays.MODEL.PLANT.Vout))
             {
                 json_read_ack = 1;
             }
-            Vout = Convert.ToDouble(arrays.PLANT.MODEL.Vout);
-            if (Pout != Convert.ToDouble(arrays.PLANT.MODEL.Pout))
+            Vout = Convert.ToDouble(arrays.MODEL.PLANT.Vout);
+            if (Pout != Convert.ToDouble(arrays.MODEL.PLANT.Pout))
             {
                 json_read_ack = 1;
             }
-            Pout = Convert.ToDouble(arrays.PLANT.MODEL.Pout);
-            if (Vout_SenseMax != Convert.ToDouble(arrays.PLANT.MODEL.Vout_SenseMax))
+            Pout = Convert.ToDouble(arrays.MODEL.PLANT.Pout);
+            if (Vout_SenseMax != Convert.ToDouble(arrays.MODEL.PLANT.Vout_SenseMax))
             {
                 json_read_ack = 1;
             }
-            Vout_SenseMax = Convert.ToDouble(arrays.PLANT.MODEL.Vout_SenseMax);
-            if (Vin_SenseMax != Convert.ToDouble(arrays.PLANT.MODEL.Vin_SenseMax))
+            Vout_SenseMax = Convert.ToDouble(arrays.MODEL.PLANT.Vout_SenseMax);
+            if (Vin_SenseMax != Convert.ToDouble(arrays.MODEL.PLANT.Vin_SenseMax))
             {
                 json_read_ack = 1;
             }
-            Vin_SenseMax = Convert.ToDouble(arrays.PLANT.MODEL.Vin_SenseMax);
-            if (I_SenseMax != Convert.ToDouble(arrays.PLANT.MODEL.I_SenseMax))
+            Vin_SenseMax = Convert.ToDouble(arrays.MODEL.PLANT.Vin_SenseMax);
+            if (I_SenseMax != Convert.ToDouble(arrays.MODEL.PLANT.I_SenseMax))
             {
                 json_read_ack = 1;
             }
-            I_SenseMax = Convert.ToDouble(arrays.PLANT.MODEL.I_SenseMax);
-            if (Rfltr != Convert.ToDouble(arrays.PLANT.MODEL.Rfltr))
+            I_SenseMax = Convert.ToDouble(arrays.MODEL.PLANT.I_SenseMax);
+            if (Rfltr != Convert.ToDouble(arrays.MODEL.PLANT.Rfltr))
             {
                 json_read_ack = 1;
             }
-            Rfltr = Convert.ToDouble(arrays.PLANT.MODEL.Rfltr);
-            if (Li != Convert.ToDouble(arrays.PLANT.MODEL.Li))
+            Rfltr = Convert.ToDouble(arrays.MODEL.PLANT.Rfltr);
+            if (Li != Convert.ToDouble(arrays.MODEL.PLANT.Li))
             {
                 json_read_ack = 1;
             }
-            Li = Convert.ToDouble(arrays.PLANT.MODEL.Li);
-            if (Ri != Convert.ToDouble(arrays.PLANT.MODEL.Ri))
+            Li = Convert.ToDouble(arrays.MODEL.PLANT.Li);
+            if (Ri != Convert.ToDouble(arrays.MODEL.PLANT.Ri))
             {
                 json_read_ack = 1;
             }
-            Ri = Convert.ToDouble(arrays.PLANT.MODEL.Ri);
-            if (Cf != Convert.ToDouble(arrays.PLANT.MODEL.Cf))
+            Ri = Convert.ToDouble(arrays.MODEL.PLANT.Ri);
+            if (Cf != Convert.ToDouble(arrays.MODEL.PLANT.Cf))
             {
                 json_read_ack = 1;
             }
-            Cf = Convert.ToDouble(arrays.PLANT.MODEL.Cf);
-            if (Rcf != Convert.ToDouble(arrays.PLANT.MODEL.Rcf))
+            Cf = Convert.ToDouble(arrays.MODEL.PLANT.Cf);
+            if (Rcf != Convert.ToDouble(arrays.MODEL.PLANT.Rcf))
             {
                 json_read_ack = 1;
             }
-            Rcf = Convert.ToDouble(arrays.PLANT.MODEL.Rcf);
-            if (Cfltr != Convert.ToDouble(arrays.PLANT.MODEL.Cfltr))
+            Rcf = Convert.ToDouble(arrays.MODEL.PLANT.Rcf);
+            if (Cfltr != Convert.ToDouble(arrays.MODEL.PLANT.Cfltr))
             {
                 json_read_ack = 1;
             }
-            Cfltr = Convert.ToDouble(arrays.PLANT.MODEL.Cfltr);
+            Cfltr = Convert.ToDouble(arrays.MODEL.PLANT.Cfltr);
             // Derived values follow the loaded ones and are recomputed on every call, whether or
             // not anything changed.
             this.Vref_ADC = 3.3;

@@ -6,7 +6,7 @@ namespace ViennaRectifier_Model
     partial class Vienna
     {
         /// <summary>
-        /// Reads PLANT.MODEL from the JSON file, returns 1 if any field differs from the value held
+        /// Reads MODEL.PLANT from the JSON file, returns 1 if any field differs from the value held
         /// before the call and 0 if all match, then recomputes the derived values from the new
         /// fields.
         /// </summary>
@@ -20,89 +20,89 @@ namespace ViennaRectifier_Model
 
             // Each field is compared before it is overwritten; reversing the order would make
             // every comparison equal and always return 0.
-            if (Fsw != Convert.ToDouble(array.PLANT.MODEL.Fsw))
+            if (Fsw != Convert.ToDouble(array.MODEL.PLANT.Fsw))
             {
                 status = 1;
             }
-            Fsw = Convert.ToDouble(array.PLANT.MODEL.Fsw);
+            Fsw = Convert.ToDouble(array.MODEL.PLANT.Fsw);
 
-            if (Fctrl != Convert.ToDouble(array.PLANT.MODEL.Fctrl))
+            if (Fctrl != Convert.ToDouble(array.MODEL.PLANT.Fctrl))
             {
                 status = 1;
             }
-            Fctrl = Convert.ToDouble(array.PLANT.MODEL.Fctrl);
+            Fctrl = Convert.ToDouble(array.MODEL.PLANT.Fctrl);
 
-            if (Vin != Convert.ToDouble(array.PLANT.MODEL.Vin))
+            if (Vin != Convert.ToDouble(array.MODEL.PLANT.Vin))
             {
                 status = 1;
             }
-            Vin = Convert.ToDouble(array.PLANT.MODEL.Vin);
+            Vin = Convert.ToDouble(array.MODEL.PLANT.Vin);
 
-            if (Tuning != Convert.ToDouble(array.PLANT.MODEL.Tuning))
+            if (Tuning != Convert.ToDouble(array.MODEL.PLANT.Tuning))
             {
                 status = 1;
             }
-            Tuning = Convert.ToDouble(array.PLANT.MODEL.Tuning);
+            Tuning = Convert.ToDouble(array.MODEL.PLANT.Tuning);
 
-            if (Vout != Convert.ToDouble(array.PLANT.MODEL.Vout))
+            if (Vout != Convert.ToDouble(array.MODEL.PLANT.Vout))
             {
                 status = 1;
             }
-            Vout = Convert.ToDouble(array.PLANT.MODEL.Vout);
+            Vout = Convert.ToDouble(array.MODEL.PLANT.Vout);
 
-            if (Pout != Convert.ToDouble(array.PLANT.MODEL.Pout))
+            if (Pout != Convert.ToDouble(array.MODEL.PLANT.Pout))
             {
                 status = 1;
             }
-            Pout = Convert.ToDouble(array.PLANT.MODEL.Pout);
+            Pout = Convert.ToDouble(array.MODEL.PLANT.Pout);
 
-            if (Vout_SenseMax != Convert.ToDouble(array.PLANT.MODEL.Vout_SenseMax))
+            if (Vout_SenseMax != Convert.ToDouble(array.MODEL.PLANT.Vout_SenseMax))
             {
                 status = 1;
             }
-            Vout_SenseMax = Convert.ToDouble(array.PLANT.MODEL.Vout_SenseMax);
+            Vout_SenseMax = Convert.ToDouble(array.MODEL.PLANT.Vout_SenseMax);
 
-            if (I_SenseMax != Convert.ToDouble(array.PLANT.MODEL.I_SenseMax))
+            if (I_SenseMax != Convert.ToDouble(array.MODEL.PLANT.I_SenseMax))
             {
                 status = 1;
             }
-            I_SenseMax = Convert.ToDouble(array.PLANT.MODEL.I_SenseMax);
+            I_SenseMax = Convert.ToDouble(array.MODEL.PLANT.I_SenseMax);
 
-            if (Rfltr != Convert.ToDouble(array.PLANT.MODEL.Rfltr))
+            if (Rfltr != Convert.ToDouble(array.MODEL.PLANT.Rfltr))
             {
                 status = 1;
             }
-            Rfltr = Convert.ToDouble(array.PLANT.MODEL.Rfltr);
+            Rfltr = Convert.ToDouble(array.MODEL.PLANT.Rfltr);
 
-            if (Li != Convert.ToDouble(array.PLANT.MODEL.Li))
+            if (Li != Convert.ToDouble(array.MODEL.PLANT.Li))
             {
                 status = 1;
             }
-            Li = Convert.ToDouble(array.PLANT.MODEL.Li);
+            Li = Convert.ToDouble(array.MODEL.PLANT.Li);
 
-            if (Ri != Convert.ToDouble(array.PLANT.MODEL.Ri))
+            if (Ri != Convert.ToDouble(array.MODEL.PLANT.Ri))
             {
                 status = 1;
             }
-            Ri = Convert.ToDouble(array.PLANT.MODEL.Ri);
+            Ri = Convert.ToDouble(array.MODEL.PLANT.Ri);
 
-            if (Cf != Convert.ToDouble(array.PLANT.MODEL.Cf))
+            if (Cf != Convert.ToDouble(array.MODEL.PLANT.Cf))
             {
                 status = 1;
             }
-            Cf = Convert.ToDouble(array.PLANT.MODEL.Cf);
+            Cf = Convert.ToDouble(array.MODEL.PLANT.Cf);
 
-            if (Rcf != Convert.ToDouble(array.PLANT.MODEL.Rcf))
+            if (Rcf != Convert.ToDouble(array.MODEL.PLANT.Rcf))
             {
                 status = 1;
             }
-            Rcf = Convert.ToDouble(array.PLANT.MODEL.Rcf);
+            Rcf = Convert.ToDouble(array.MODEL.PLANT.Rcf);
 
-            if (Cfltr != Convert.ToDouble(array.PLANT.MODEL.Cfltr))
+            if (Cfltr != Convert.ToDouble(array.MODEL.PLANT.Cfltr))
             {
                 status = 1;
             }
-            Cfltr = Convert.ToDouble(array.PLANT.MODEL.Cfltr);
+            Cfltr = Convert.ToDouble(array.MODEL.PLANT.Cfltr);
 
 
             Vref_ADC = 3.3;

@@ -1,7 +1,9 @@
 using Buck_Model;
 using ILPFC_Model;
 using Inverter_Model;
+using QualeDex;
 using TINV_Model;
+using ViennaRectifier_Model;
 using Xunit;
 
 /// <summary>
@@ -66,5 +68,33 @@ public class JsonPlantReaderTests
 
         // (1 / Iinv_SenseMax) * Vbus * 0.5 / (Ri + Rg) = 0.05 * 400 * 0.5 / 1
         Assert.Equal(10, Project.At(tinv.CreatePlantFRA, 1).Magnitude, 5);
+    }
+
+    [Fact]
+    public void Vienna_current_loop_is_the_sensor_gains_over_Ri()
+    {
+        string path = Project.Json(@"Fsw=20000 Fctrl=20000 Vin=230 Tuning=1 Vout=800 Pout=10000 Vout_SenseMax=500 I_SenseMax=20 Rfltr=1
+            Li=1e-6 Ri=5 Cf=1e-6 Rcf=0 Cfltr=1e-7");
+        var vienna = new Vienna();
+
+        Assert.Equal(1, vienna.Read_Plant_JSON(path));
+        Assert.Equal(0, vienna.Read_Plant_JSON(path));
+
+        // (1 / I_SenseMax) / ((1 / Vout_SenseMax) * Ri) = 0.05 / (0.002 * 5)
+        Assert.Equal(5, Project.At(vienna.CreatePlantFRA, 1).Magnitude, 5);
+    }
+
+    [Fact]
+    public void WELLENIX_current_loop_is_the_interleaving_times_the_sensor_gains_over_Ri()
+    {
+        string path = Project.Json(@"Fsw=65000 Fctrl=65000 Interleaving=2 Tuning=1 Vin=230 Vout=400 Pout=1000 Vout_SenseMax=500
+            Vin_SenseMax=400 I_SenseMax=20 Rfltr=1 Li=1e-6 Ri=5 Cf=1e-6 Rcf=0 Cfltr=1e-7");
+        var pfc = new WELLENIX_CCM_PFC();
+
+        Assert.Equal(1, pfc.Read_Plant_JSON(path));
+        Assert.Equal(0, pfc.Read_Plant_JSON(path));
+
+        // Interleaving * (1 / I_SenseMax) / ((1 / Vout_SenseMax) * Ri) = 2 * 0.05 / (0.002 * 5)
+        Assert.Equal(10, Project.At(pfc.CreatePlantFRA, 1).Magnitude, 5);
     }
 }
