@@ -1134,7 +1134,7 @@ namespace BuckVMC_PowerStageModel {
                 j++;
                 temp1 = array_value[j];
             }
-            if (!((temp1 > value) == greater))
+            if ((temp1 > value) == greater)
                 j = -1;
 
             //j is the index in rad freq such that magnitude of open loop is less than 0 dB
