@@ -23,6 +23,13 @@ static class Project
             + string.Concat(comps.Select((c, i) => "<COMP" + (i + 1) + ">" + XmlNodes(c) + "</COMP" + (i + 1) + ">")) + "</COMP></MODEL>");
     }
 
+    /// <summary>
+    /// One compensator with every key Read_Comp reads: z0 1 kHz, z1 2 kHz, z2 3 kHz, p1 20 kHz, p2 40 kHz.
+    /// </summary>
+    public static string Comp(int tuning, double gain) =>
+        "TUNING=" + tuning + " A0=1 A1=0.5 A2=0.25 A3=0.125 B0=2 B1=3 B2=4 B3=5 z0=1000 Qz0=0.5 z1=2000 z2=3000 p0=0 p1=20000 Qp1=0.7 p2=40000 gain="
+        + gain + " Kp=0.5 Ti=0.0002 Td=0 DCL_Kp=1 DCL_Ki=0.01";
+
     public static string Write(string extension, string text)
     {
         string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + extension);
