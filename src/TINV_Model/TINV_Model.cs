@@ -15,8 +15,8 @@ namespace TINV_Model
         #region Fields
 
         /// <summary>
-        /// Switching, sample-period and control-rate fields are stored independently; nothing here
-        /// keeps Ts, Fsw and Fctrl consistent, so whoever sets one must update the others.
+        /// Switching, sample-period and control-rate fields are stored independently; only
+        /// Read_Plant_JSON derives Ts from Fctrl, so whoever sets one field must update the others.
         /// </summary>
         public double Fsw;
         public double Ts;

@@ -30,7 +30,7 @@ static class Project
         "TUNING=" + tuning + " A0=1 A1=0.5 A2=0.25 A3=0.125 B0=2 B1=3 B2=4 B3=5 z0=1000 Qz0=0.5 z1=2000 z2=3000 p0=0 p1=20000 Qp1=0.7 p2=40000 gain="
         + gain + " Kp=0.5 Ti=0.0002 Td=0 DCL_Kp=1 DCL_Ki=0.01";
 
-    public static string Write(string extension, string text)
+    static string Write(string extension, string text)
     {
         string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + extension);
         File.WriteAllText(path, text);

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using System.Numerics;
 using Compensation_Design;
 using Newtonsoft.Json.Linq;
