@@ -347,7 +347,7 @@ namespace PowerStageModel
                     // The remaining slots, up to array_length, are filled with equal linear steps
                     // that end near Fctrl/2. The divisor array_length − j is the number of slots
                     // left.
-                    FreqStep = ((Fctrl / 2) - Freq_Array[j] )/(array_length - j);
+                    FreqStep = ((Fctrl / 2) - Freq_Array[j - 1] )/(array_length - j);
                     while (j < array_length)
                     {
                         Freq_Array[j] = Freq_Array[j - 1] + FreqStep;
@@ -1160,9 +1160,11 @@ namespace PowerStageModel
             {
 
                 // Design-only mode rebuilds the log sweep on every redraw so that a changed Fctrl
-                // moves the top of the sweep. This runs after CreateCompResponseArray, so the
-                // compensator was evaluated on the previous sweep.
-                if ((int) enumCompDesignerGUIMode.COMPENSATOR_DESIGN_ONLY == CompensationDesignerMode)
+                // moves the top of the sweep, but only while no SFRA CSV has been read: the
+                // CSV's frequencies stay, so plant, compensator and open loop share them.
+                // This runs after CreateCompResponseArray, so without a CSV the compensator was
+                // evaluated on the previous sweep.
+                if ((int) enumCompDesignerGUIMode.COMPENSATOR_DESIGN_ONLY == CompensationDesignerMode && !System.IO.File.Exists(SFRAPATH))
                 {
 
                     Freq_Array[0] = 1.0f;
