@@ -92,6 +92,7 @@ namespace BuckVMC_PowerStageModel {
                 MessageBox.Show(Plant_XML_Data_path);
                 MessageBox.Show("XML File not valid Application will quit!");
                 Application.Current.Shutdown();
+                return;
             }
 
             SciChartDebugLogger.Instance.SetLogger(new OutputWindowLogger());
