@@ -1,7 +1,7 @@
 namespace BuckVMC_PowerStageModel
 {
     /// <summary>
-    /// The project's /MODEL/ID: 0 when the tool stands alone, 1 when powerSUITE started it.
+    /// The project's /MODEL/ID: 0 when the tool stands alone, 1 when it was started for a project.
     /// </summary>
     public enum ID_Type
     {
