@@ -345,7 +345,7 @@ namespace PowerStageModel
                     }
 
                     // The remaining slots, up to array_length, are filled with equal linear steps
-                    // that end near Fctrl/2. The divisor array_length − j is the number of slots
+                    // that end at Fctrl/2. The divisor array_length − j is the number of slots
                     // left.
                     FreqStep = ((Fctrl / 2) - Freq_Array[j - 1] )/(array_length - j);
                     while (j < array_length)
