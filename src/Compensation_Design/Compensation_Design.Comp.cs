@@ -101,8 +101,8 @@ namespace Compensation_Design
             this.B2 = 0.0;
             this.B3 = 0.0;
             this.A0 = 1.0;
-            // Unlike compute_coeff_DCL_DF22, A1 here is not negated.
-            this.A1 = (this.p1_rad - 2.0 * Fs) / (2.0 * Fs + this.p1_rad);
+            // As in compute_coeff_DCL_DF22, A1 is stored negated.
+            this.A1 = -1.0 * ((this.p1_rad - 2.0 * Fs) / (2.0 * Fs + this.p1_rad));
             this.A2 = 0.0;
             this.A3 = 0.0;
         }
@@ -150,9 +150,9 @@ namespace Compensation_Design
             this.A0 = 1.0;
             // The A terms carry the same sign convention as compute_coeff_DCL_DF22, including the
             // integrator's (z-1) factor.
-            this.A1 = ((this.p2_rad - 2.0 * Fs) * (this.p1_rad + 2.0 * Fs) - 4.0 * Fs * (this.p2_rad + 2.0 * Fs)) * num2;
-            this.A2 = (-1.0 * (this.p2_rad + 2.0 * Fs) * (this.p1_rad - 2.0 * Fs) - 4.0 * Fs * (this.p2_rad - 2.0 * Fs)) * num2;
-            this.A3 = -1.0 * (this.p1_rad - 2.0 * Fs) * (this.p2_rad - 2.0 * Fs) * num2;
+            this.A1 = -1.0 * ((this.p2_rad - 2.0 * Fs) * (this.p1_rad + 2.0 * Fs) - 4.0 * Fs * (this.p2_rad + 2.0 * Fs)) * num2;
+            this.A2 = -1.0 * (-1.0 * (this.p2_rad + 2.0 * Fs) * (this.p1_rad - 2.0 * Fs) - 4.0 * Fs * (this.p2_rad - 2.0 * Fs)) * num2;
+            this.A3 = -1.0 * (-1.0 * (this.p1_rad - 2.0 * Fs) * (this.p2_rad - 2.0 * Fs)) * num2;
         }
 
         public void DCL_DF23_3P3Z_Comp(int array_length, double[] Freq_Array, Complex[] Frequency_Response_Comp, double Fswitch)

@@ -81,11 +81,12 @@ namespace Compensation_Design
             B2 = (this.z1_rad - 2 * Fs) * (this.z0_rad - 2 * Fs) * k_den;
             B3 = 0;
             A0 = 1;
-            // The denominator expands to (z-1)*((p1+2Fs)z + (p1-2Fs)). After normalizing, A1 =
-            // (p1-2Fs)/(p1+2Fs) - 1, which simplifies to -4Fs/(p1+2Fs).
-            A1 = -4 * Fs / (this.p1_rad + 2 * Fs);
-            // A2 = -(p1-2Fs)/(p1+2Fs). With p1 = 2Fs, A2 becomes 0 and the pole lands at z = 0.
-            A2 = (2 * Fs - this.p1_rad) / (this.p1_rad + 2 * Fs);
+            // The denominator expands to (z-1)*((p1+2Fs)z + (p1-2Fs)). After normalizing, its z^-1
+            // term is (p1-2Fs)/(p1+2Fs) - 1 = -4Fs/(p1+2Fs); A1 and A2 store the terms negated, as
+            // feedback coefficients like every other type.
+            A1 = -1 * (-4 * Fs / (this.p1_rad + 2 * Fs));
+            // A2 = (p1-2Fs)/(p1+2Fs). With p1 = 2Fs, A2 becomes 0 and the pole lands at z = 0.
+            A2 = -1 * ((2 * Fs - this.p1_rad) / (this.p1_rad + 2 * Fs));
             A3 = 0;
         }
 

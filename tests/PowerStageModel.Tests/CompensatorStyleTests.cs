@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>
 /// Each style's continuous response at 100 Hz against the transfer function worked out from its
 /// zeros and poles, and its discrete coefficients against that response at z = e^(jwT), 100 kHz.
-/// The CNTL styles other than 2P2Z store the denominator's coefficients negated.
+/// Every style stores the denominator's coefficients negated, as feedback gains.
 /// </summary>
 public class CompensatorStyleTests
 {
@@ -18,56 +18,56 @@ public class CompensatorStyleTests
     public void PID_is_Kp_times_1_plus_1_over_sTi_plus_sTd()
     {
         var c = new Comp { Kp = 1, Ti = 1e-3, Td = 1e-5 };
-        AssertStyle(c.PID_Comp, new Complex(1, -1.585266), c, W, false);
+        AssertStyle(c.PID_Comp, new Complex(1, -1.585266), c, W);
     }
 
     [Fact]
-    public void TwoPoleTwoZero_stores_its_own_denominator()
+    public void TwoPoleTwoZero()
     {
         var c = Design(gain: 1000, z0: 500, z1: 1000, p1: 20000);
-        AssertStyle(c.twopoletwozero_Comp, new Complex(0.469654, -1.562067), c, W, true);
+        AssertStyle(c.twopoletwozero_Comp, new Complex(0.469654, -1.562067), c, W);
     }
 
     [Fact]
     public void ThreePoleThreeZero()
     {
         var c = Design(gain: 1000, z0: 500, z1: 1000, z2: 2000, p1: 20000, p2: 40000);
-        AssertStyle(c.threepolethreezero_Comp, new Complex(0.543908, -1.539944), c, W, false);
+        AssertStyle(c.threepolethreezero_Comp, new Complex(0.543908, -1.539944), c, W);
     }
 
     [Fact]
     public void TwoPoleTwoZero_with_a_complex_zero()
     {
         var c = Design(gain: 1000, z0: 1000, p1: 20000, Qz0: 2);
-        AssertStyle(c.twopoletwozero_1cz_Comp, new Complex(0.071698, -1.575992), c, W, false);
+        AssertStyle(c.twopoletwozero_1cz_Comp, new Complex(0.071698, -1.575992), c, W);
     }
 
     [Fact]
     public void ThreePoleThreeZero_with_a_complex_pole_takes_w_as_6_28_f()
     {
         var c = Design(gain: 1000, z0: 500, z1: 1000, z2: 2000, p1: 20000, Qp1: 0.7);
-        AssertStyle(c.threepolethreezero_1cp_Comp, new Complex(0.544467, -1.540606), c, W628, false);
+        AssertStyle(c.threepolethreezero_1cp_Comp, new Complex(0.544467, -1.540606), c, W628);
     }
 
     [Fact]
     public void ThreePoleThreeZero_with_a_complex_zero_takes_w_as_2_3_14_f()
     {
         var c = Design(gain: 1000, z0: 1000, z2: 2000, p1: 20000, p2: 40000, Qz0: 2);
-        AssertStyle(c.threepolethreezero_1cz_Comp, new Complex(0.146566, -1.573591), c, W314, false);
+        AssertStyle(c.threepolethreezero_1cz_Comp, new Complex(0.146566, -1.573591), c, W314);
     }
 
     [Fact]
     public void ThreePoleThreeZero_with_a_complex_zero_and_pole()
     {
         var c = Design(gain: 1000, z0: 1000, z2: 2000, p1: 20000, Qz0: 2, Qp1: 0.7);
-        AssertStyle(c.threepolethreezero_1cz_1cp_Comp, new Complex(0.147130, -1.573562), c, W314, false);
+        AssertStyle(c.threepolethreezero_1cz_1cp_Comp, new Complex(0.147130, -1.573562), c, W314);
     }
 
     [Fact]
     public void Gain_is_Kp_at_every_frequency()
     {
         var c = new Comp { Kp = 2.5 };
-        AssertStyle(c.scalar_Comp, 2.5, c, W, true);
+        AssertStyle(c.scalar_Comp, 2.5, c, W);
     }
 
     [Fact]
@@ -98,21 +98,21 @@ public class CompensatorStyleTests
     {
         // z0 100 Hz, z1 200 Hz, p1 1 kHz, gain 1: gain * p1 / (z0 * z1) * (s + z0) * (s + z1) / (s * (s + p1))
         var c = new Comp();
-        AssertStyle(c.DCL_DF22_Comp, new Complex(0.002284898, -0.001024264), c, W, true);
+        AssertStyle(c.DCL_DF22_Comp, new Complex(0.002284898, -0.001024264), c, W);
     }
 
     [Fact]
     public void DCL_DF22_lead_lag_has_one_zero_and_one_pole()
     {
         var c = Design(gain: 2, z1: 1000, p1: 10000);
-        AssertStyle(c.DCL_DF22_LeadLag_Comp, new Complex(2.001800, 0.179982), c, W, true);
+        AssertStyle(c.DCL_DF22_LeadLag_Comp, new Complex(2.001800, 0.179982), c, W);
     }
 
     [Fact]
-    public void DCL_DF23_3P3Z_stores_its_own_denominator()
+    public void DCL_DF23_3P3Z()
     {
         var c = Design(gain: 1000, z0: 500, z1: 1000, z2: 2000, p1: 20000, p2: 40000);
-        AssertStyle(c.DCL_DF23_3P3Z_Comp, new Complex(0.543908, -1.539944), c, W, true);
+        AssertStyle(c.DCL_DF23_3P3Z_Comp, new Complex(0.543908, -1.539944), c, W);
     }
 
     [Fact]
@@ -162,15 +162,14 @@ public class CompensatorStyleTests
     /// <summary>
     /// The response at F, then B(z) / A(z) at z = e^(jwT) for the w the style puts in s.
     /// </summary>
-    static void AssertStyle(Style style, Complex expected, Comp c, double w, bool ownDenominator)
+    static void AssertStyle(Style style, Complex expected, Comp c, double w)
     {
         Complex h = At(style);
         AssertClose(expected, h);
 
         Complex zi = Complex.Exp(new Complex(0, -w / Fs));
-        double sign = ownDenominator ? 1 : -1;
         Complex b = c.B0 + zi * (c.B1 + zi * (c.B2 + zi * c.B3));
-        Complex a = c.A0 + sign * zi * (c.A1 + zi * (c.A2 + zi * c.A3));
+        Complex a = c.A0 - zi * (c.A1 + zi * (c.A2 + zi * c.A3));
         AssertClose(h, b / a, 1e-4);
     }
 
