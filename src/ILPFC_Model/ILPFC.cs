@@ -165,7 +165,7 @@ namespace ILPFC_Model
                 dirty = 1;
             Rf = Convert.ToDouble(node.InnerText);
             node = xml.SelectSingleNode("/MODEL/PLANT/L");
-            if (L != Convert.ToDouble(node.InnerText))
+            if (L != Convert.ToDouble(node.InnerText) * (Interleave == 2 ? 1.2 : 1))
                 dirty = 1;
             L = Convert.ToDouble(node.InnerText);
             node = xml.SelectSingleNode("/MODEL/PLANT/DCR");
@@ -276,7 +276,7 @@ namespace ILPFC_Model
             if (Rf != Convert.ToDouble(plant.Rf))
                 dirty = 1;
             Rf = Convert.ToDouble(plant.Rf);
-            if (L != Convert.ToDouble(plant.L))
+            if (L != Convert.ToDouble(plant.L) * (Interleave == 2 ? 1.2 : 1))
                 dirty = 1;
             L = Convert.ToDouble(plant.L);
             if (DCR != Convert.ToDouble(plant.DCR))
@@ -320,10 +320,10 @@ namespace ILPFC_Model
             // This is assigned rather than read from the file, so it never affects the returned
             // flag. Ks, Vbus_max and Vin_max all depend on it.
             Vref_ADC = 3.3; // Voltage reference of the ADC (V) [Academic Limitation] 
-            // This runs after the dirty check and after the assignment from the file. Because L is
-            // reloaded on every call, the factor is applied once per read. For example, 1 mH
-            // becomes 1.2 mH. Every later use of L (K_dcm, Kdcm, w_clp_p, Qw_clp_p, L_crit) sees
-            // the scaled value.
+            // This runs after the dirty check and after the assignment from the file, so the check
+            // scales the file's L by the stored Interleave. Because L is reloaded on every call,
+            // the factor is applied once per read. For example, 1 mH becomes 1.2 mH. Every later
+            // use of L (K_dcm, Kdcm, w_clp_p, Qw_clp_p, L_crit) sees the scaled value.
             if (Interleave == 2)
             {
                 L = L * 1.2;

@@ -84,10 +84,13 @@ public class PlantTests
         Assert.Equal(expected, Project.At(pfc.CreatePlantFRA, 1).Magnitude, 4);
     }
 
-    [Fact]
-    public void ILPFC_from_JSON_is_the_CCM_current_loop()
+    [Theory]
+    // Interleave 2 stores L * 1.2; an unchanged file still reads as unchanged.
+    [InlineData(1)]
+    [InlineData(2)]
+    public void ILPFC_from_JSON_is_the_CCM_current_loop(int interleave)
     {
-        string path = Project.Json(ILPFC + "Tuning=1 L=1e-3");
+        string path = Project.Json(ILPFC.Replace("Interleave=1", "Interleave=" + interleave) + "Tuning=1 L=1e-3");
         var pfc = new ILPFC_Model.ILPFC();
 
         Assert.Equal(1, pfc.Read_Plant_JSON(path));
