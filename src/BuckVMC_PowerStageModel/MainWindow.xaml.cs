@@ -217,9 +217,9 @@ namespace BuckVMC_PowerStageModel {
         }
         /*Used to check if the input from GUI textbox is valid*/
         public bool CheckValidity(TextBox txtBx) {
-            // Only regex_not_double and regex_contains_number decide the result. The text must
-            // contain only digits and periods and at least one digit, so a leading minus sign is
-            // rejected.
+            // Only regex_not_double, regex_contains_number and regex_double_period decide the
+            // result. The text must contain only digits and at most one period and at least one
+            // digit, so a leading minus sign is rejected.
             Regex regex_double_period = new Regex("[.][0-9]*[.]");
             Regex regex_double_negative = new Regex("[-][0-9.]*[-]");
             Regex regex_negative_behind = new Regex("[0-9.]+[-]");
@@ -229,7 +229,7 @@ namespace BuckVMC_PowerStageModel {
             bool isValid = false;
             string myStr = txtBx.Text;
 
-            if(!(regex_not_double.IsMatch(myStr) || !regex_contains_number.IsMatch(myStr)))
+            if(!(regex_not_double.IsMatch(myStr) || !regex_contains_number.IsMatch(myStr) || regex_double_period.IsMatch(myStr)))
             {
                 isValid = true;
                 return isValid;
@@ -479,6 +479,7 @@ namespace BuckVMC_PowerStageModel {
                 Array.Resize(ref Mag_Response_OL, new_length);
                 Array.Resize(ref Phase_Response_Comp, new_length);
                 Array.Resize(ref Mag_Response_Comp, new_length);
+                Array.Resize(ref Frequency_Response_Comp, new_length);
             }
             UpdateGraph();
             BodePlot.ZoomExtentsX();
@@ -499,22 +500,25 @@ namespace BuckVMC_PowerStageModel {
                 Array.Resize(ref Mag_Response_OL, lines);
                 Array.Resize(ref Phase_Response_Comp, lines);
                 Array.Resize(ref Mag_Response_Comp, lines);
+                Array.Resize(ref Frequency_Response_Comp, lines);
                 array_length = lines;
                 int i = 0;
 
-                StreamReader sreader = new StreamReader(File.OpenRead(SFRAPATH));
-                string line = sreader.ReadLine();
-                string[] words = line.Split(',');
-                while (!sreader.EndOfStream)
+                using (StreamReader sreader = new StreamReader(File.OpenRead(SFRAPATH)))
                 {
-                    line = sreader.ReadLine();
-                    words = line.Split(',');
-                    // Column 0 is frequency in Hz, column 3 magnitude in dB, and column 4 phase in
-                    // degrees. Each data row needs at least five fields.
-                    Freq_Array[i] = Convert.ToDouble(words[0]);
-                    Phase_Response_Plant[i] = Convert.ToDouble(words[4]);
-                    Mag_Response_Plant[i++] = Convert.ToDouble(words[3]);                 
+                    string line = sreader.ReadLine();
+                    string[] words = line.Split(',');
+                    while (!sreader.EndOfStream)
+                    {
+                        line = sreader.ReadLine();
+                        words = line.Split(',');
+                        // Column 0 is frequency in Hz, column 3 magnitude in dB, and column 4 phase in
+                        // degrees. Each data row needs at least five fields.
+                        Freq_Array[i] = Convert.ToDouble(words[0]);
+                        Phase_Response_Plant[i] = Convert.ToDouble(words[4]);
+                        Mag_Response_Plant[i++] = Convert.ToDouble(words[3]);                 
 
+                    }
                 }
             }
             else {

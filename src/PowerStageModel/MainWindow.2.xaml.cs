@@ -721,13 +721,14 @@ namespace PowerStageModel
         }
 
         /// <summary>
-        /// Accepts text made only of digits and dots that contains at least one digit. A minus
-        /// sign, exponent notation, spaces and empty text are all rejected, so negative frequencies
-        /// or gains cannot be entered.
+        /// Accepts text made only of digits and at most one dot that contains at least one digit. A
+        /// minus sign, exponent notation, spaces and empty text are all rejected, so negative
+        /// frequencies or gains cannot be entered.
         /// </summary>
         public bool CheckValidity(TextBox txtBx)
         {
             Regex regex4 = new Regex(@"[^0-9.]");
+            Regex regex5 = new Regex(@"[.][0-9]*[.]");
             Regex regex6 = new Regex(@"[0-9]");
 
 
@@ -735,7 +736,7 @@ namespace PowerStageModel
 
 
             string curString = txtBx.Text;
-            if (!regex4.IsMatch(curString)  && regex6.IsMatch(curString))
+            if (!regex4.IsMatch(curString)  && regex6.IsMatch(curString) && !regex5.IsMatch(curString))
             {
 
                 ret = true;
@@ -1495,6 +1496,7 @@ namespace PowerStageModel
                 Array.Resize(ref Mag_Response_OL, ARRAY_LENGTH);
                 Array.Resize(ref Phase_Response_Comp, ARRAY_LENGTH);
                 Array.Resize(ref Mag_Response_Comp, ARRAY_LENGTH);
+                Array.Resize(ref Frequency_Response_Comp, ARRAY_LENGTH);
             }
 
             UpdateGraph();
@@ -1503,9 +1505,9 @@ namespace PowerStageModel
         }
 
         /// <summary>
-        /// Loads measured plant data from the SFRA CSV and resizes Freq_Array and the Mag/Phase
-        /// arrays to the data length. The Complex arrays keep ARRAY_LENGTH, so they are longer than
-        /// array_length and only their first array_length entries are used.
+        /// Loads measured plant data from the SFRA CSV and resizes Freq_Array, the Mag/Phase arrays
+        /// and Frequency_Response_Comp to the data length. The other Complex arrays keep
+        /// ARRAY_LENGTH; only the math model fills them.
         /// </summary>
         private void Read_SFRA_csv_Data()
         {
@@ -1524,6 +1526,7 @@ namespace PowerStageModel
                     Array.Resize(ref Mag_Response_OL, line_count);
                     Array.Resize(ref Phase_Response_Comp, line_count);
                     Array.Resize(ref Mag_Response_Comp, line_count);
+                    Array.Resize(ref Frequency_Response_Comp, line_count);
 
                 array_length = line_count;
                 int i = 0;
