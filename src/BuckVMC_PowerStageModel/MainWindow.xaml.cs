@@ -512,8 +512,8 @@ namespace BuckVMC_PowerStageModel {
                     {
                         line = sreader.ReadLine();
                         words = line.Split(',');
-                        // Column 0 is frequency in Hz, column 3 magnitude in dB, and column 4 phase in
-                        // degrees. Each data row needs at least five fields.
+                        // Column 0 is frequency in Hz, column 3 magnitude in dB, and column 4
+                        // phase in degrees. Each data row needs at least five fields.
                         Freq_Array[i] = Convert.ToDouble(words[0]);
                         Phase_Response_Plant[i] = Convert.ToDouble(words[4]);
                         Mag_Response_Plant[i++] = Convert.ToDouble(words[3]);                 
