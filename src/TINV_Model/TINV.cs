@@ -1,54 +1,137 @@
 using System;
+using System.IO;
+using System.Windows.Media.Media3D;
+using System.Windows.Controls;
+using Newtonsoft.Json;
+using System.Security.Cryptography;
 
-using static System.Math;
+namespace TINV_Model
+{
+    /// <summary>
+    /// The class that holds the model.
+    /// </summary>
+    internal partial class TINV
+    {
+        #region Fields
 
-using System.Numerics;
-
-namespace TINV_Model {
-    partial class TINV {
         /// <summary>
-        /// Fills Freq_Response_Plant[i] for each Freq_Array[i] up to array_length; both arrays must
-        /// hold at least that many entries.
+        /// Switching, sample-period and control-rate fields are stored independently; only
+        /// Read_Plant_JSON derives Ts from Fctrl, so whoever sets one field must update the others.
         /// </summary>
-        public void CreatePlantFRA(int array_length, double[] Freq_Array, Complex[] Freq_Response_Plant) {
+        public double Fsw;
+        public double Ts;
+        public double Fctrl;
 
-            Complex ct1 = new Complex(1, 0);
-            
-            for (int count = 0; count < array_length; count++)
-            {
+        public double Vbus;
+        public double Vgrid_rms;
+        public double Pout;
+        public double Vref_ADC;
+        public double Vbus_SenseMax;
+        public double Vg_SenseMax;
+        public double Iinv_SenseMax;
 
-                var freq = Freq_Array[count];
-                
-                Complex s1 = new Complex(0, 2 * pi * freq);
-                Complex Hfltr = new Complex(0, 0);
-                Hfltr = Complex.Divide(ct1, (Complex.Multiply(s1, new Complex(Rfltr * Cfltr, 0)) + ct1));
-                // Loop delay of Ts plus half a PWM period, so e^(-s(Ts+Tpwm/2)) only rotates
-                // phase.
-                var k = Complex.Exp(Complex.Multiply(-s1, Ts + 0.5 * Tpwm));
-                
-                Complex z1 = Complex.Multiply(s1, new Complex(Li, 0)) + Ri;
-                Complex z2 = Complex.Multiply(s1, new Complex(Lg, 0)) + Rg;
-                Complex zCf = Complex.Divide(new Complex(1, 0), Complex.Multiply(s1, new Complex(Cf, 0))) + new Complex(Rf, 0);
-                // Zl is Li in series with the damped Cf branch in parallel with Lg; zCf + z2 going
-                // to zero blows up.
-                Complex Zl = z1 + Complex.Divide(Complex.Multiply(zCf, z2), (zCf + z2));
-                Complex zCo = Complex.Divide(new Complex(1, 0), Complex.Multiply(s1, new Complex(Co, 0))) + new Complex(1 * Ro, 0);
-                Complex z3 = Complex.Divide(Complex.Multiply(zCo, new Complex(RL, 0)), zCo + RL);
+        public double Li;
+        public double Ri;
+        public double Lg;
+        public double Rg;
+        public double Cf;
+        public double Rf;
+        public double Co;
+        public double Ro;
+        public double Rfltr;
+        public double Cfltr;
+        public double RL;
+        public double ZL;
+        public double Tuning;
+        public double wp_fltr;
 
-                // Tuning other than 1 or 2 leaves that entry unchanged.
-                if (Tuning == 1)
-                {
-                    Freq_Response_Plant[count] = Complex.Divide(Complex.Multiply(Complex.Multiply(Hfltr, new Complex(Ki_gain * Vbus * 0.5, 0)), k), (Zl));
-                }
-                else if (Tuning == 2)
-                {
-                    // 1.414 approximates sqrt(2), turning Vgrid_rms into peak.
-                    Freq_Response_Plant[count] = Complex.Multiply(z3, Complex.Multiply(Hfltr, new Complex(1.5 * Vgrid_rms * 1.414 * Kvbus_gain / (Ki_gain * Vbus), 0)));
+        public double Tpwm;
 
-                }
-                
-            }
+        public double Tcomp_dly;
+        public double Kvbus_gain;
+        public double Kvg_gain;
+        public double Ki_gain;
+        public double PI_gain;
+        public double z0_freq;
+        /// <summary>
+        /// Pi is a mutable instance field with a fixed literal, so any code reading it gets this
+        /// value unless reassigned.
+        /// </summary>
+        public double pi = 3.14159265359;
+        #endregion
 
+        /// <summary>
+        /// Reads the plant from MODEL.PLANT of a project JSON and derives what CreatePlantFRA
+        /// reads; returns 1 when any value changed since the last read, else 0.
+        /// </summary>
+        public int Read_Plant_JSON(string json_data_path)
+        {
+            int flag = 0;
+            dynamic plant = JsonConvert.DeserializeObject(File.ReadAllText(json_data_path));
+            plant = plant.MODEL.PLANT;
+
+            if (Fsw != Convert.ToDouble(plant.Fsw))
+                flag = 1;
+            Fsw = Convert.ToDouble(plant.Fsw);
+            if (Fctrl != Convert.ToDouble(plant.Fctrl))
+                flag = 1;
+            Fctrl = Convert.ToDouble(plant.Fctrl);
+            if (Tuning != Convert.ToDouble(plant.Tuning))
+                flag = 1;
+            Tuning = Convert.ToDouble(plant.Tuning);
+            if (Vbus != Convert.ToDouble(plant.Vbus))
+                flag = 1;
+            Vbus = Convert.ToDouble(plant.Vbus);
+            if (Vgrid_rms != Convert.ToDouble(plant.Vgrid_rms))
+                flag = 1;
+            Vgrid_rms = Convert.ToDouble(plant.Vgrid_rms);
+            if (Pout != Convert.ToDouble(plant.Pout))
+                flag = 1;
+            Pout = Convert.ToDouble(plant.Pout);
+            if (Vbus_SenseMax != Convert.ToDouble(plant.Vbus_SenseMax))
+                flag = 1;
+            Vbus_SenseMax = Convert.ToDouble(plant.Vbus_SenseMax);
+            if (Iinv_SenseMax != Convert.ToDouble(plant.Iinv_SenseMax))
+                flag = 1;
+            Iinv_SenseMax = Convert.ToDouble(plant.Iinv_SenseMax);
+            if (Li != Convert.ToDouble(plant.Li))
+                flag = 1;
+            Li = Convert.ToDouble(plant.Li);
+            if (Ri != Convert.ToDouble(plant.Ri))
+                flag = 1;
+            Ri = Convert.ToDouble(plant.Ri);
+            if (Lg != Convert.ToDouble(plant.Lg))
+                flag = 1;
+            Lg = Convert.ToDouble(plant.Lg);
+            if (Rg != Convert.ToDouble(plant.Rg))
+                flag = 1;
+            Rg = Convert.ToDouble(plant.Rg);
+            if (Cf != Convert.ToDouble(plant.Cf))
+                flag = 1;
+            Cf = Convert.ToDouble(plant.Cf);
+            if (Rf != Convert.ToDouble(plant.Rf))
+                flag = 1;
+            Rf = Convert.ToDouble(plant.Rf);
+            if (Co != Convert.ToDouble(plant.Co))
+                flag = 1;
+            Co = Convert.ToDouble(plant.Co);
+            if (Ro != Convert.ToDouble(plant.Ro))
+                flag = 1;
+            Ro = Convert.ToDouble(plant.Ro);
+            if (Rfltr != Convert.ToDouble(plant.Rfltr))
+                flag = 1;
+            Rfltr = Convert.ToDouble(plant.Rfltr);
+            if (Cfltr != Convert.ToDouble(plant.Cfltr))
+                flag = 1;
+            Cfltr = Convert.ToDouble(plant.Cfltr);
+
+            Ts = 1.0 / Fctrl;
+            Tpwm = 1.0 / Fsw;
+            Kvbus_gain = 1.0 / Vbus_SenseMax;
+            Ki_gain = 1.0 / Iinv_SenseMax;
+            RL = Vbus * Vbus / Pout;
+
+            return flag;
         }
     }
 }
