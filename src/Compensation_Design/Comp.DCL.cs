@@ -1,5 +1,4 @@
 using System.Numerics;
-using System.Runtime.CompilerServices;
 
 namespace Compensation_Design
 {
@@ -11,11 +10,11 @@ namespace Compensation_Design
         /// </summary>
         public void compute_coeff_DCL_PI_C3(double Fs)
         {
-            double num = 1.0 / Fs;
-            this.DCL_Ki = this.z0_rad * this.gain * num;
+            double Ts = 1.0 / Fs;
+            this.DCL_Ki = this.z0_rad * this.gain * Ts;
             // Kp drops below gain by half an integrator step. It reaches zero when z0_rad equals
             // 2*Fs and goes negative beyond that.
-            this.DCL_Kp = this.gain * (1.0 - this.z0_rad * num * 0.5);
+            this.DCL_Kp = this.gain * (1.0 - this.z0_rad * Ts * 0.5);
         }
 
         /// <summary>
@@ -24,15 +23,14 @@ namespace Compensation_Design
         /// </summary>
         public void DCL_PI_C3_Comp(int array_length, double[] Freq_Array, Complex[] Frequency_Response_Comp, double Fs)
         {
-            Complex complex2 = new Complex(0.0, 0.0);
             for (int i = 0; i < array_length; i++)
             {
-                Complex left = new Complex(0.0, 2.0 * this.pi * Freq_Array[i]);
-                Complex right = new Complex(this.z0_rad, 0.0);
-                Complex right2 = new Complex(this.gain, 0.0);
-                complex2 = Complex.Multiply(right2, Complex.Add(left, right));
-                complex2 = Complex.Divide(complex2, left);
-                Frequency_Response_Comp[i] = complex2;
+                Complex s_value = new Complex(0.0, 2.0 * this.pi * Freq_Array[i]);
+                Complex z0_comp = new Complex(this.z0_rad, 0.0);
+                Complex gain_comp = new Complex(this.gain, 0.0);
+                Complex Resp_Comp = Complex.Multiply(gain_comp, Complex.Add(s_value, z0_comp));
+                Resp_Comp = Complex.Divide(Resp_Comp, s_value);
+                Frequency_Response_Comp[i] = Resp_Comp;
             }
             // Coefficients are refreshed after the sweep from the same gain and z0_rad, using Fs
             // as the sampling rate.
@@ -41,17 +39,17 @@ namespace Compensation_Design
 
         /// <summary>
         /// Bilinear transform (s -&gt; 2Fs(z-1)/(z+1)) of the 2P2Z form used in
-        /// get_DCL_DF22_FreqResponse. num folds in the 2Fs(p1+2Fs) denominator so that A0 comes out
-        /// as 1.
+        /// get_DCL_DF22_FreqResponse. den_fac folds in the 2Fs(p1+2Fs) denominator so that A0 comes
+        /// out as 1.
         /// </summary>
         public void compute_coeff_DCL_DF22(double Fs)
         {
-            double num = 1.0 / (2.0 * Fs * (this.p1_rad + 2.0 * Fs));
+            double den_fac = 1.0 / (2.0 * Fs * (this.p1_rad + 2.0 * Fs));
             // A zero z0_rad or z1_rad makes every B coefficient non-finite.
-            double num2 = this.gain * this.p1_rad / (this.z0_rad * this.z1_rad) * num;
-            this.B0 = (this.z1_rad + 2.0 * Fs) * (this.z0_rad + 2.0 * Fs) * num2;
-            this.B1 = ((this.z0_rad + 2.0 * Fs) * (this.z1_rad - 2.0 * Fs) + (this.z1_rad + 2.0 * Fs) * (this.z0_rad - 2.0 * Fs)) * num2;
-            this.B2 = (this.z1_rad - 2.0 * Fs) * (this.z0_rad - 2.0 * Fs) * num2;
+            double k_den = this.gain * this.p1_rad / (this.z0_rad * this.z1_rad) * den_fac;
+            this.B0 = (this.z1_rad + 2.0 * Fs) * (this.z0_rad + 2.0 * Fs) * k_den;
+            this.B1 = ((this.z0_rad + 2.0 * Fs) * (this.z1_rad - 2.0 * Fs) + (this.z1_rad + 2.0 * Fs) * (this.z0_rad - 2.0 * Fs)) * k_den;
+            this.B2 = (this.z1_rad - 2.0 * Fs) * (this.z0_rad - 2.0 * Fs) * k_den;
             this.A0 = 1.0;
             // A1 and A2 are stored negated, so A1 = 4Fs/(p1+2Fs). With p1_rad = 0 this gives A1 =
             // 2 and A2 = 1.
@@ -74,19 +72,18 @@ namespace Compensation_Design
         /// </summary>
         public Complex get_DCL_DF22_FreqResponse(double Freq1)
         {
-            Complex complex = new Complex(1.0, 0.0);
-            Complex complex2 = new Complex(0.0, 0.0);
-            Complex left = new Complex(0.0, 2.0 * this.pi * Freq1);
-            Complex right = new Complex(this.z0_rad, 0.0);
-            Complex right2 = new Complex(this.z1_rad, 0.0);
-            Complex right4 = new Complex(this.p1_rad, 0.0);
-            Complex right5 = new Complex(this.gain * this.p1_rad / (this.z0_rad * this.z1_rad), 0.0);
-            complex2 = Complex.Multiply(complex, right5);
-            complex2 = Complex.Multiply(complex2, Complex.Add(left, right));
-            complex2 = Complex.Multiply(complex2, Complex.Add(left, right2));
-            complex2 = Complex.Divide(complex2, Complex.Add(left, right4));
-            complex2 = Complex.Divide(complex2, left);
-            return complex2;
+            Complex s_comp = new Complex(1.0, 0.0);
+            Complex s_value = new Complex(0.0, 2.0 * this.pi * Freq1);
+            Complex z0_comp = new Complex(this.z0_rad, 0.0);
+            Complex z1_comp = new Complex(this.z1_rad, 0.0);
+            Complex p1_comp = new Complex(this.p1_rad, 0.0);
+            Complex gain_comp = new Complex(this.gain * this.p1_rad / (this.z0_rad * this.z1_rad), 0.0);
+            Complex Resp_Comp = Complex.Multiply(s_comp, gain_comp);
+            Resp_Comp = Complex.Multiply(Resp_Comp, Complex.Add(s_value, z0_comp));
+            Resp_Comp = Complex.Multiply(Resp_Comp, Complex.Add(s_value, z1_comp));
+            Resp_Comp = Complex.Divide(Resp_Comp, Complex.Add(s_value, p1_comp));
+            Resp_Comp = Complex.Divide(Resp_Comp, s_value);
+            return Resp_Comp;
         }
 
         /// <summary>
@@ -95,9 +92,9 @@ namespace Compensation_Design
         /// </summary>
         public void compute_coeff_DCL_DF22_LeadLag(double Fs)
         {
-            double num = this.gain * this.p1_rad / (this.z1_rad * (2.0 * Fs + this.p1_rad));
-            this.B0 = (this.z1_rad + 2.0 * Fs) * num;
-            this.B1 = (this.z1_rad - 2.0 * Fs) * num;
+            double k_den = this.gain * this.p1_rad / (this.z1_rad * (2.0 * Fs + this.p1_rad));
+            this.B0 = (this.z1_rad + 2.0 * Fs) * k_den;
+            this.B1 = (this.z1_rad - 2.0 * Fs) * k_den;
             this.B2 = 0.0;
             this.B3 = 0.0;
             this.A0 = 1.0;
@@ -122,37 +119,36 @@ namespace Compensation_Design
         /// </summary>
         public Complex get_DCL_DF22_LeadLagFreqResponse(double Freq1)
         {
-            Complex complex = new Complex(1.0, 0.0);
-            Complex complex2 = new Complex(0.0, 0.0);
-            Complex left = new Complex(0.0, 2.0 * this.pi * Freq1);
-            Complex right = new Complex(this.z1_rad, 0.0);
-            Complex right2 = new Complex(this.p1_rad, 0.0);
-            Complex right3 = new Complex(this.gain * this.p1_rad / this.z1_rad, 0.0);
-            complex2 = Complex.Multiply(complex, right3);
-            complex2 = Complex.Multiply(complex2, Complex.Add(left, right));
-            complex2 = Complex.Divide(complex2, Complex.Add(left, right2));
-            return complex2;
+            Complex s_comp = new Complex(1.0, 0.0);
+            Complex s_value = new Complex(0.0, 2.0 * this.pi * Freq1);
+            Complex z1_comp = new Complex(this.z1_rad, 0.0);
+            Complex p1_comp = new Complex(this.p1_rad, 0.0);
+            Complex gain_comp = new Complex(this.gain * this.p1_rad / this.z1_rad, 0.0);
+            Complex Resp_Comp = Complex.Multiply(s_comp, gain_comp);
+            Resp_Comp = Complex.Multiply(Resp_Comp, Complex.Add(s_value, z1_comp));
+            Resp_Comp = Complex.Divide(Resp_Comp, Complex.Add(s_value, p1_comp));
+            return Resp_Comp;
         }
 
         /// <summary>
-        /// Bilinear transform of the 3P3Z form in get_DCL_DF23_3P3ZFreqResponse. num2 divides out
-        /// (p1+2Fs)(p2+2Fs) so that A0 is 1. B1 and B2 are the symmetric cross-term sums of the
+        /// Bilinear transform of the 3P3Z form in get_DCL_DF23_3P3ZFreqResponse. den_fac divides
+        /// out (p1+2Fs)(p2+2Fs) so that A0 is 1. B1 and B2 are the symmetric cross-term sums of the
         /// three zero factors.
         /// </summary>
         public void compute_coeff_DCL_DF23_3P3Z(double Fs)
         {
-            double num = this.gain * this.p1_rad * this.p2_rad / (2.0 * Fs * this.z0_rad * this.z1_rad * this.z2_rad);
-            double num2 = 1.0 / ((this.p1_rad + 2.0 * Fs) * (this.p2_rad + 2.0 * Fs));
-            this.B0 = (this.z2_rad + 2.0 * Fs) * (this.z1_rad + 2.0 * Fs) * (this.z0_rad + 2.0 * Fs) * num * num2;
-            this.B1 = ((this.z0_rad + 2.0 * Fs) * (this.z1_rad + 2.0 * Fs) * (this.z2_rad - 2.0 * Fs) + (this.z1_rad + 2.0 * Fs) * (this.z2_rad + 2.0 * Fs) * (this.z0_rad - 2.0 * Fs) + (this.z0_rad + 2.0 * Fs) * (this.z2_rad + 2.0 * Fs) * (this.z1_rad - 2.0 * Fs)) * num * num2;
-            this.B2 = ((this.z2_rad + 2.0 * Fs) * (this.z1_rad - 2.0 * Fs) * (this.z0_rad - 2.0 * Fs) + (this.z1_rad + 2.0 * Fs) * (this.z2_rad - 2.0 * Fs) * (this.z0_rad - 2.0 * Fs) + (this.z0_rad + 2.0 * Fs) * (this.z2_rad - 2.0 * Fs) * (this.z1_rad - 2.0 * Fs)) * num * num2;
-            this.B3 = (this.z2_rad - 2.0 * Fs) * (this.z1_rad - 2.0 * Fs) * (this.z0_rad - 2.0 * Fs) * num * num2;
+            double k = this.gain * this.p1_rad * this.p2_rad / (2.0 * Fs * this.z0_rad * this.z1_rad * this.z2_rad);
+            double den_fac = 1.0 / ((this.p1_rad + 2.0 * Fs) * (this.p2_rad + 2.0 * Fs));
+            this.B0 = (this.z2_rad + 2.0 * Fs) * (this.z1_rad + 2.0 * Fs) * (this.z0_rad + 2.0 * Fs) * k * den_fac;
+            this.B1 = ((this.z0_rad + 2.0 * Fs) * (this.z1_rad + 2.0 * Fs) * (this.z2_rad - 2.0 * Fs) + (this.z1_rad + 2.0 * Fs) * (this.z2_rad + 2.0 * Fs) * (this.z0_rad - 2.0 * Fs) + (this.z0_rad + 2.0 * Fs) * (this.z2_rad + 2.0 * Fs) * (this.z1_rad - 2.0 * Fs)) * k * den_fac;
+            this.B2 = ((this.z2_rad + 2.0 * Fs) * (this.z1_rad - 2.0 * Fs) * (this.z0_rad - 2.0 * Fs) + (this.z1_rad + 2.0 * Fs) * (this.z2_rad - 2.0 * Fs) * (this.z0_rad - 2.0 * Fs) + (this.z0_rad + 2.0 * Fs) * (this.z2_rad - 2.0 * Fs) * (this.z1_rad - 2.0 * Fs)) * k * den_fac;
+            this.B3 = (this.z2_rad - 2.0 * Fs) * (this.z1_rad - 2.0 * Fs) * (this.z0_rad - 2.0 * Fs) * k * den_fac;
             this.A0 = 1.0;
             // The A terms carry the same sign convention as compute_coeff_DCL_DF22, including the
             // integrator's (z-1) factor.
-            this.A1 = -1.0 * ((this.p2_rad - 2.0 * Fs) * (this.p1_rad + 2.0 * Fs) - 4.0 * Fs * (this.p2_rad + 2.0 * Fs)) * num2;
-            this.A2 = -1.0 * (-1.0 * (this.p2_rad + 2.0 * Fs) * (this.p1_rad - 2.0 * Fs) - 4.0 * Fs * (this.p2_rad - 2.0 * Fs)) * num2;
-            this.A3 = -1.0 * (-1.0 * (this.p1_rad - 2.0 * Fs) * (this.p2_rad - 2.0 * Fs)) * num2;
+            this.A1 = -1.0 * ((this.p2_rad - 2.0 * Fs) * (this.p1_rad + 2.0 * Fs) - 4.0 * Fs * (this.p2_rad + 2.0 * Fs)) * den_fac;
+            this.A2 = -1.0 * (-1.0 * (this.p2_rad + 2.0 * Fs) * (this.p1_rad - 2.0 * Fs) - 4.0 * Fs * (this.p2_rad - 2.0 * Fs)) * den_fac;
+            this.A3 = -1.0 * (-1.0 * (this.p1_rad - 2.0 * Fs) * (this.p2_rad - 2.0 * Fs)) * den_fac;
         }
 
         public void DCL_DF23_3P3Z_Comp(int array_length, double[] Freq_Array, Complex[] Frequency_Response_Comp, double Fswitch)
@@ -170,23 +166,22 @@ namespace Compensation_Design
         /// </summary>
         public Complex get_DCL_DF23_3P3ZFreqResponse(double Freq1)
         {
-            Complex complex = new Complex(1.0, 0.0);
-            Complex complex2 = new Complex(0.0, 0.0);
-            Complex left = new Complex(0.0, 2.0 * this.pi * Freq1);
-            Complex right = new Complex(this.z0_rad, 0.0);
-            Complex right2 = new Complex(this.z1_rad, 0.0);
-            Complex right3 = new Complex(this.z2_rad, 0.0);
-            Complex right5 = new Complex(this.p1_rad, 0.0);
-            Complex right6 = new Complex(this.p2_rad, 0.0);
-            Complex right7 = new Complex(this.gain * this.p1_rad * this.p2_rad / (this.z0_rad * this.z1_rad * this.z2_rad), 0.0);
-            complex2 = Complex.Multiply(complex, right7);
-            complex2 = Complex.Multiply(complex2, Complex.Add(left, right));
-            complex2 = Complex.Multiply(complex2, Complex.Add(left, right2));
-            complex2 = Complex.Multiply(complex2, Complex.Add(left, right3));
-            complex2 = Complex.Divide(complex2, Complex.Add(left, right5));
-            complex2 = Complex.Divide(complex2, Complex.Add(left, right6));
-            complex2 = Complex.Divide(complex2, left);
-            return complex2;
+            Complex s_comp = new Complex(1.0, 0.0);
+            Complex s_value = new Complex(0.0, 2.0 * this.pi * Freq1);
+            Complex z0_comp = new Complex(this.z0_rad, 0.0);
+            Complex z1_comp = new Complex(this.z1_rad, 0.0);
+            Complex z2_comp = new Complex(this.z2_rad, 0.0);
+            Complex p1_comp = new Complex(this.p1_rad, 0.0);
+            Complex p2_comp = new Complex(this.p2_rad, 0.0);
+            Complex gain_comp = new Complex(this.gain * this.p1_rad * this.p2_rad / (this.z0_rad * this.z1_rad * this.z2_rad), 0.0);
+            Complex Resp_Comp = Complex.Multiply(s_comp, gain_comp);
+            Resp_Comp = Complex.Multiply(Resp_Comp, Complex.Add(s_value, z0_comp));
+            Resp_Comp = Complex.Multiply(Resp_Comp, Complex.Add(s_value, z1_comp));
+            Resp_Comp = Complex.Multiply(Resp_Comp, Complex.Add(s_value, z2_comp));
+            Resp_Comp = Complex.Divide(Resp_Comp, Complex.Add(s_value, p1_comp));
+            Resp_Comp = Complex.Divide(Resp_Comp, Complex.Add(s_value, p2_comp));
+            Resp_Comp = Complex.Divide(Resp_Comp, s_value);
+            return Resp_Comp;
         }
     }
 }
