@@ -57,7 +57,7 @@ public int Read_Plant(string xml_data_path)
 {
 	// The return value reports whether any value read from the file differs from the one already
 	// held, not whether parsing failed.
-	int error = 0; //no error
+	int changed = 0;
 	
 	XmlDocument xmlDoc = new XmlDocument();
 	// With no resolver, external DTDs and entities referenced by the file are not fetched.
@@ -73,39 +73,39 @@ public int Read_Plant(string xml_data_path)
     // SelectSingleNode returns null for an absent element, and node.InnerText then throws. Fields
     // read before that point are already overwritten, but derived values are not recomputed.
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Fsw");
-    // Exact comparison: any parsed value that differs from the field sets error to 1. On a fresh
+    // Exact comparison: any parsed value that differs from the field sets changed to 1. On a fresh
     // object every field is 0, so the first load returns 1 unless every value is 0.
-    if (Fsw != Convert.ToDouble(node.InnerText)) error = 1;
+    if (Fsw != Convert.ToDouble(node.InnerText)) changed = 1;
     Fsw = Convert.ToDouble(node.InnerText);
 
 
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Fctrl");
-    if (Fctrl != Convert.ToDouble(node.InnerText)) error = 1;
+    if (Fctrl != Convert.ToDouble(node.InnerText)) changed = 1;
     Fctrl = Convert.ToDouble(node.InnerText);
 
 
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Vin");
-    if (Vin != Convert.ToDouble(node.InnerText)) error = 1;
+    if (Vin != Convert.ToDouble(node.InnerText)) changed = 1;
     Vin = Convert.ToDouble(node.InnerText);
 
 
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Vout");
-    if (Vout != Convert.ToDouble(node.InnerText)) error = 1;
+    if (Vout != Convert.ToDouble(node.InnerText)) changed = 1;
     Vout = Convert.ToDouble(node.InnerText);
 
 	
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Iout");
-    if (Iout != Convert.ToDouble(node.InnerText)) error = 1;
+    if (Iout != Convert.ToDouble(node.InnerText)) changed = 1;
     Iout = Convert.ToDouble(node.InnerText);
 
 
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Iout");
-    if (Iout != Convert.ToDouble(node.InnerText)) error = 1;
+    if (Iout != Convert.ToDouble(node.InnerText)) changed = 1;
     Iout = Convert.ToDouble(node.InnerText);
 
 
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Vout_SenseMax");
-    if (Vout_SenseMax != Convert.ToDouble(node.InnerText)) error = 1;
+    if (Vout_SenseMax != Convert.ToDouble(node.InnerText)) changed = 1;
     Vout_SenseMax = Convert.ToDouble(node.InnerText);
 
 
@@ -113,67 +113,67 @@ public int Read_Plant(string xml_data_path)
     
  
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Rds1");
-    if (Rds1 != Convert.ToDouble(node.InnerText)) error = 1;
+    if (Rds1 != Convert.ToDouble(node.InnerText)) changed = 1;
     Rds1 = Convert.ToDouble(node.InnerText);
 
     
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Rds2");
-    if (Rds2 != Convert.ToDouble(node.InnerText)) error = 1;
+    if (Rds2 != Convert.ToDouble(node.InnerText)) changed = 1;
     Rds2 = Convert.ToDouble(node.InnerText);
 
     
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/L");
-    if (L != Convert.ToDouble(node.InnerText)) error = 1;
+    if (L != Convert.ToDouble(node.InnerText)) changed = 1;
     L = Convert.ToDouble(node.InnerText);
 
 
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/DCR");
-    if (DCR != Convert.ToDouble(node.InnerText)) error = 1;
+    if (DCR != Convert.ToDouble(node.InnerText)) changed = 1;
     DCR = Convert.ToDouble(node.InnerText);
     
 	
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Ccer");
-    if (Ccer != Convert.ToDouble(node.InnerText)) error = 1;
+    if (Ccer != Convert.ToDouble(node.InnerText)) changed = 1;
     Ccer = Convert.ToDouble(node.InnerText);
 
 
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Celec");
-    if (Celec != Convert.ToDouble(node.InnerText)) error = 1;
+    if (Celec != Convert.ToDouble(node.InnerText)) changed = 1;
     Celec = Convert.ToDouble(node.InnerText);
 
 
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/ESRcer");
-    if (ESRcer != Convert.ToDouble(node.InnerText)) error = 1;
+    if (ESRcer != Convert.ToDouble(node.InnerText)) changed = 1;
     ESRcer = Convert.ToDouble(node.InnerText);
 
 
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/ESLcer");
-    if (ESLcer != Convert.ToDouble(node.InnerText)) error = 1;
+    if (ESLcer != Convert.ToDouble(node.InnerText)) changed = 1;
     ESLcer = Convert.ToDouble(node.InnerText);
 
 
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/ESRelec");
-    if (ESRelec != Convert.ToDouble(node.InnerText)) error = 1;
+    if (ESRelec != Convert.ToDouble(node.InnerText)) changed = 1;
     ESRelec = Convert.ToDouble(node.InnerText);
 
 
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/ESLelec");
-    if (ESLelec != Convert.ToDouble(node.InnerText)) error = 1;
+    if (ESLelec != Convert.ToDouble(node.InnerText)) changed = 1;
     ESLelec = Convert.ToDouble(node.InnerText);
 
 
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Kpwm");
-    if (Kpwm != Convert.ToDouble(node.InnerText)) error = 1;
+    if (Kpwm != Convert.ToDouble(node.InnerText)) changed = 1;
     Kpwm = Convert.ToDouble(node.InnerText);
 
 
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Cfltr_a");
-    if (Cfltr_a != Convert.ToDouble(node.InnerText)) error = 1;
+    if (Cfltr_a != Convert.ToDouble(node.InnerText)) changed = 1;
     Cfltr_a = Convert.ToDouble(node.InnerText);
 
 
     node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Rfltr_a");
-    if (Rfltr_a != Convert.ToDouble(node.InnerText)) error = 1;
+    if (Rfltr_a != Convert.ToDouble(node.InnerText)) changed = 1;
     Rfltr_a = Convert.ToDouble(node.InnerText);   
 
 
@@ -187,57 +187,57 @@ public int Read_Plant(string xml_data_path)
 
 
 	
-	return(error);
+	return(changed);
 }
 
 // Same keys as Read_Plant, read from MODEL.PLANT of a project JSON; returns 1 when any value changed.
 public int Read_Plant_JSON(string json_data_path)
 {
-    int error = 0;
+    int changed = 0;
     dynamic plant = JsonConvert.DeserializeObject(File.ReadAllText(json_data_path));
     plant = plant.MODEL.PLANT;
 
-    if (Fsw != Convert.ToDouble(plant.Fsw)) error = 1;
+    if (Fsw != Convert.ToDouble(plant.Fsw)) changed = 1;
     Fsw = Convert.ToDouble(plant.Fsw);
-    if (Fctrl != Convert.ToDouble(plant.Fctrl)) error = 1;
+    if (Fctrl != Convert.ToDouble(plant.Fctrl)) changed = 1;
     Fctrl = Convert.ToDouble(plant.Fctrl);
-    if (Vin != Convert.ToDouble(plant.Vin)) error = 1;
+    if (Vin != Convert.ToDouble(plant.Vin)) changed = 1;
     Vin = Convert.ToDouble(plant.Vin);
-    if (Vout != Convert.ToDouble(plant.Vout)) error = 1;
+    if (Vout != Convert.ToDouble(plant.Vout)) changed = 1;
     Vout = Convert.ToDouble(plant.Vout);
-    if (Iout != Convert.ToDouble(plant.Iout)) error = 1;
+    if (Iout != Convert.ToDouble(plant.Iout)) changed = 1;
     Iout = Convert.ToDouble(plant.Iout);
-    if (Vout_SenseMax != Convert.ToDouble(plant.Vout_SenseMax)) error = 1;
+    if (Vout_SenseMax != Convert.ToDouble(plant.Vout_SenseMax)) changed = 1;
     Vout_SenseMax = Convert.ToDouble(plant.Vout_SenseMax);
-    if (Rds1 != Convert.ToDouble(plant.Rds1)) error = 1;
+    if (Rds1 != Convert.ToDouble(plant.Rds1)) changed = 1;
     Rds1 = Convert.ToDouble(plant.Rds1);
-    if (Rds2 != Convert.ToDouble(plant.Rds2)) error = 1;
+    if (Rds2 != Convert.ToDouble(plant.Rds2)) changed = 1;
     Rds2 = Convert.ToDouble(plant.Rds2);
-    if (L != Convert.ToDouble(plant.L)) error = 1;
+    if (L != Convert.ToDouble(plant.L)) changed = 1;
     L = Convert.ToDouble(plant.L);
-    if (DCR != Convert.ToDouble(plant.DCR)) error = 1;
+    if (DCR != Convert.ToDouble(plant.DCR)) changed = 1;
     DCR = Convert.ToDouble(plant.DCR);
-    if (Ccer != Convert.ToDouble(plant.Ccer)) error = 1;
+    if (Ccer != Convert.ToDouble(plant.Ccer)) changed = 1;
     Ccer = Convert.ToDouble(plant.Ccer);
-    if (Celec != Convert.ToDouble(plant.Celec)) error = 1;
+    if (Celec != Convert.ToDouble(plant.Celec)) changed = 1;
     Celec = Convert.ToDouble(plant.Celec);
-    if (ESRcer != Convert.ToDouble(plant.ESRcer)) error = 1;
+    if (ESRcer != Convert.ToDouble(plant.ESRcer)) changed = 1;
     ESRcer = Convert.ToDouble(plant.ESRcer);
-    if (ESLcer != Convert.ToDouble(plant.ESLcer)) error = 1;
+    if (ESLcer != Convert.ToDouble(plant.ESLcer)) changed = 1;
     ESLcer = Convert.ToDouble(plant.ESLcer);
-    if (ESRelec != Convert.ToDouble(plant.ESRelec)) error = 1;
+    if (ESRelec != Convert.ToDouble(plant.ESRelec)) changed = 1;
     ESRelec = Convert.ToDouble(plant.ESRelec);
-    if (ESLelec != Convert.ToDouble(plant.ESLelec)) error = 1;
+    if (ESLelec != Convert.ToDouble(plant.ESLelec)) changed = 1;
     ESLelec = Convert.ToDouble(plant.ESLelec);
-    if (Kpwm != Convert.ToDouble(plant.Kpwm)) error = 1;
+    if (Kpwm != Convert.ToDouble(plant.Kpwm)) changed = 1;
     Kpwm = Convert.ToDouble(plant.Kpwm);
-    if (Cfltr_a != Convert.ToDouble(plant.Cfltr_a)) error = 1;
+    if (Cfltr_a != Convert.ToDouble(plant.Cfltr_a)) changed = 1;
     Cfltr_a = Convert.ToDouble(plant.Cfltr_a);
-    if (Rfltr_a != Convert.ToDouble(plant.Rfltr_a)) error = 1;
+    if (Rfltr_a != Convert.ToDouble(plant.Rfltr_a)) changed = 1;
     Rfltr_a = Convert.ToDouble(plant.Rfltr_a);
 
     Compute_Dependent_Data();
-    return(error);
+    return(changed);
 }
 
 private void Compute_Dependent_Data()

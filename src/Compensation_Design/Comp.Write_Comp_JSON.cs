@@ -1,10 +1,4 @@
-using System.IO.Ports;
-using System.Windows.Threading;
-using System.Windows;
-using System.Timers;
-using System.Windows.Controls;
 using System.IO;
-using Microsoft.Win32;
 using Newtonsoft.Json;
 
 namespace Compensation_Design
@@ -18,10 +12,10 @@ namespace Compensation_Design
         /// </summary>
         public void Write_Comp_JSON(string json_data_path, int num)
         {
-            string str1 = File.ReadAllText(json_data_path);
+            string json_text = File.ReadAllText(json_data_path);
             // The dynamic result is a JObject tree, so each assignment below sets or adds that
             // property on the existing entry; num must index an entry that already exists.
-            dynamic objData = JsonConvert.DeserializeObject(str1);
+            dynamic objData = JsonConvert.DeserializeObject(json_text);
 
             objData.MODEL.COMP[num].TUNING = TUNING.ToString();
             objData.MODEL.COMP[num].A0 = A0.ToString();
@@ -40,7 +34,6 @@ namespace Compensation_Design
                 Q_z0 = 0;
             }
             objData.MODEL.COMP[num].Qz0 = Q_z0.ToString();
-            objData.MODEL.COMP[num].z0 = z0.ToString();
             objData.MODEL.COMP[num].z1 = z1.ToString();
             objData.MODEL.COMP[num].z2 = z2.ToString();
             objData.MODEL.COMP[num].p0 = p0.ToString();
@@ -55,8 +48,8 @@ namespace Compensation_Design
             objData.MODEL.COMP[num].DCL_Ki = DCL_Ki.ToString();
             // Every value is stored as text from ToString(), which uses the current culture, so
             // reading it back must parse it the same way.
-            string str = JsonConvert.SerializeObject(objData, Newtonsoft.Json.Formatting.Indented);
-            File.WriteAllText(json_data_path, str);
+            string json_out = JsonConvert.SerializeObject(objData, Formatting.Indented);
+            File.WriteAllText(json_data_path, json_out);
         }
 
 

@@ -2,8 +2,6 @@ namespace QualeDex{
     using System;
     using System.IO;
     using Newtonsoft.Json;
-    using Newtonsoft.Json.Converters;
-    using Newtonsoft.Json.Serialization;
     
     internal partial class WELLENIX_CCM_PFC
     {
@@ -14,94 +12,94 @@ namespace QualeDex{
         /// </summary>
         public int Read_Plant_JSON(string json_data_path)
         {
-            int json_read_ack = 0;
+            int changed = 0;
             String JSON_text = File.ReadAllText(json_data_path);
             // The dynamic result lets each field be read by path MODEL.PLANT.<name>, so key names
             // must match exactly.
-            dynamic arrays = JsonConvert.DeserializeObject(JSON_text);
+            dynamic data = JsonConvert.DeserializeObject(JSON_text);
 
             // Each field is compared before it is overwritten, so the comparison sees the old
             // value; swapping the two steps would always report no change.
-            if (Fsw != Convert.ToDouble(arrays.MODEL.PLANT.Fsw))
+            if (Fsw != Convert.ToDouble(data.MODEL.PLANT.Fsw))
             {
-                json_read_ack = 1;
+                changed = 1;
             }
-            Fsw = Convert.ToDouble(arrays.MODEL.PLANT.Fsw);
-            if (Fctrl != Convert.ToDouble(arrays.MODEL.PLANT.Fctrl))
+            Fsw = Convert.ToDouble(data.MODEL.PLANT.Fsw);
+            if (Fctrl != Convert.ToDouble(data.MODEL.PLANT.Fctrl))
             {
-                json_read_ack = 1;
+                changed = 1;
             }
-            Fctrl = Convert.ToDouble(arrays.MODEL.PLANT.Fctrl);
-            if (Interleaving != Convert.ToDouble(arrays.MODEL.PLANT.Interleaving))
+            Fctrl = Convert.ToDouble(data.MODEL.PLANT.Fctrl);
+            if (Interleaving != Convert.ToDouble(data.MODEL.PLANT.Interleaving))
             {
-                json_read_ack = 1;
+                changed = 1;
             }
-            Interleaving = Convert.ToDouble(arrays.MODEL.PLANT.Interleaving);
-            if (Tuning != Convert.ToDouble(arrays.MODEL.PLANT.Tuning))
+            Interleaving = Convert.ToDouble(data.MODEL.PLANT.Interleaving);
+            if (Tuning != Convert.ToDouble(data.MODEL.PLANT.Tuning))
             {
-                json_read_ack = 1;
+                changed = 1;
             }
-            Tuning = Convert.ToDouble(arrays.MODEL.PLANT.Tuning);
-            if (Vin != Convert.ToDouble(arrays.MODEL.PLANT.Vin))
+            Tuning = Convert.ToDouble(data.MODEL.PLANT.Tuning);
+            if (Vin != Convert.ToDouble(data.MODEL.PLANT.Vin))
             {
-                json_read_ack = 1;
+                changed = 1;
             }
-            Vin = Convert.ToDouble(arrays.MODEL.PLANT.Vin);
-            if (Vout != Convert.ToDouble(arrays.MODEL.PLANT.Vout))
+            Vin = Convert.ToDouble(data.MODEL.PLANT.Vin);
+            if (Vout != Convert.ToDouble(data.MODEL.PLANT.Vout))
             {
-                json_read_ack = 1;
+                changed = 1;
             }
-            Vout = Convert.ToDouble(arrays.MODEL.PLANT.Vout);
-            if (Pout != Convert.ToDouble(arrays.MODEL.PLANT.Pout))
+            Vout = Convert.ToDouble(data.MODEL.PLANT.Vout);
+            if (Pout != Convert.ToDouble(data.MODEL.PLANT.Pout))
             {
-                json_read_ack = 1;
+                changed = 1;
             }
-            Pout = Convert.ToDouble(arrays.MODEL.PLANT.Pout);
-            if (Vout_SenseMax != Convert.ToDouble(arrays.MODEL.PLANT.Vout_SenseMax))
+            Pout = Convert.ToDouble(data.MODEL.PLANT.Pout);
+            if (Vout_SenseMax != Convert.ToDouble(data.MODEL.PLANT.Vout_SenseMax))
             {
-                json_read_ack = 1;
+                changed = 1;
             }
-            Vout_SenseMax = Convert.ToDouble(arrays.MODEL.PLANT.Vout_SenseMax);
-            if (Vin_SenseMax != Convert.ToDouble(arrays.MODEL.PLANT.Vin_SenseMax))
+            Vout_SenseMax = Convert.ToDouble(data.MODEL.PLANT.Vout_SenseMax);
+            if (Vin_SenseMax != Convert.ToDouble(data.MODEL.PLANT.Vin_SenseMax))
             {
-                json_read_ack = 1;
+                changed = 1;
             }
-            Vin_SenseMax = Convert.ToDouble(arrays.MODEL.PLANT.Vin_SenseMax);
-            if (I_SenseMax != Convert.ToDouble(arrays.MODEL.PLANT.I_SenseMax))
+            Vin_SenseMax = Convert.ToDouble(data.MODEL.PLANT.Vin_SenseMax);
+            if (I_SenseMax != Convert.ToDouble(data.MODEL.PLANT.I_SenseMax))
             {
-                json_read_ack = 1;
+                changed = 1;
             }
-            I_SenseMax = Convert.ToDouble(arrays.MODEL.PLANT.I_SenseMax);
-            if (Rfltr != Convert.ToDouble(arrays.MODEL.PLANT.Rfltr))
+            I_SenseMax = Convert.ToDouble(data.MODEL.PLANT.I_SenseMax);
+            if (Rfltr != Convert.ToDouble(data.MODEL.PLANT.Rfltr))
             {
-                json_read_ack = 1;
+                changed = 1;
             }
-            Rfltr = Convert.ToDouble(arrays.MODEL.PLANT.Rfltr);
-            if (Li != Convert.ToDouble(arrays.MODEL.PLANT.Li))
+            Rfltr = Convert.ToDouble(data.MODEL.PLANT.Rfltr);
+            if (Li != Convert.ToDouble(data.MODEL.PLANT.Li))
             {
-                json_read_ack = 1;
+                changed = 1;
             }
-            Li = Convert.ToDouble(arrays.MODEL.PLANT.Li);
-            if (Ri != Convert.ToDouble(arrays.MODEL.PLANT.Ri))
+            Li = Convert.ToDouble(data.MODEL.PLANT.Li);
+            if (Ri != Convert.ToDouble(data.MODEL.PLANT.Ri))
             {
-                json_read_ack = 1;
+                changed = 1;
             }
-            Ri = Convert.ToDouble(arrays.MODEL.PLANT.Ri);
-            if (Cf != Convert.ToDouble(arrays.MODEL.PLANT.Cf))
+            Ri = Convert.ToDouble(data.MODEL.PLANT.Ri);
+            if (Cf != Convert.ToDouble(data.MODEL.PLANT.Cf))
             {
-                json_read_ack = 1;
+                changed = 1;
             }
-            Cf = Convert.ToDouble(arrays.MODEL.PLANT.Cf);
-            if (Rcf != Convert.ToDouble(arrays.MODEL.PLANT.Rcf))
+            Cf = Convert.ToDouble(data.MODEL.PLANT.Cf);
+            if (Rcf != Convert.ToDouble(data.MODEL.PLANT.Rcf))
             {
-                json_read_ack = 1;
+                changed = 1;
             }
-            Rcf = Convert.ToDouble(arrays.MODEL.PLANT.Rcf);
-            if (Cfltr != Convert.ToDouble(arrays.MODEL.PLANT.Cfltr))
+            Rcf = Convert.ToDouble(data.MODEL.PLANT.Rcf);
+            if (Cfltr != Convert.ToDouble(data.MODEL.PLANT.Cfltr))
             {
-                json_read_ack = 1;
+                changed = 1;
             }
-            Cfltr = Convert.ToDouble(arrays.MODEL.PLANT.Cfltr);
+            Cfltr = Convert.ToDouble(data.MODEL.PLANT.Cfltr);
             // Derived values follow the loaded ones and are recomputed on every call, whether or
             // not anything changed.
             this.Vref_ADC = 3.3;
@@ -119,7 +117,7 @@ namespace QualeDex{
             // delay.
             this.Tcomp_dly = 0.5 * Tpwm;
 
-            return json_read_ack;
+            return changed;
 
         }
     }

@@ -16,93 +16,93 @@ namespace ViennaRectifier_Model
 
             string i_data = System.IO.File.ReadAllText(json_data_path);
 
-            dynamic array = JsonConvert.DeserializeObject(i_data);
+            dynamic data = JsonConvert.DeserializeObject(i_data);
 
             // Each field is compared before it is overwritten; reversing the order would make
             // every comparison equal and always return 0.
-            if (Fsw != Convert.ToDouble(array.MODEL.PLANT.Fsw))
+            if (Fsw != Convert.ToDouble(data.MODEL.PLANT.Fsw))
             {
                 status = 1;
             }
-            Fsw = Convert.ToDouble(array.MODEL.PLANT.Fsw);
+            Fsw = Convert.ToDouble(data.MODEL.PLANT.Fsw);
 
-            if (Fctrl != Convert.ToDouble(array.MODEL.PLANT.Fctrl))
+            if (Fctrl != Convert.ToDouble(data.MODEL.PLANT.Fctrl))
             {
                 status = 1;
             }
-            Fctrl = Convert.ToDouble(array.MODEL.PLANT.Fctrl);
+            Fctrl = Convert.ToDouble(data.MODEL.PLANT.Fctrl);
 
-            if (Vin != Convert.ToDouble(array.MODEL.PLANT.Vin))
+            if (Vin != Convert.ToDouble(data.MODEL.PLANT.Vin))
             {
                 status = 1;
             }
-            Vin = Convert.ToDouble(array.MODEL.PLANT.Vin);
+            Vin = Convert.ToDouble(data.MODEL.PLANT.Vin);
 
-            if (Tuning != Convert.ToDouble(array.MODEL.PLANT.Tuning))
+            if (Tuning != Convert.ToDouble(data.MODEL.PLANT.Tuning))
             {
                 status = 1;
             }
-            Tuning = Convert.ToDouble(array.MODEL.PLANT.Tuning);
+            Tuning = Convert.ToDouble(data.MODEL.PLANT.Tuning);
 
-            if (Vout != Convert.ToDouble(array.MODEL.PLANT.Vout))
+            if (Vout != Convert.ToDouble(data.MODEL.PLANT.Vout))
             {
                 status = 1;
             }
-            Vout = Convert.ToDouble(array.MODEL.PLANT.Vout);
+            Vout = Convert.ToDouble(data.MODEL.PLANT.Vout);
 
-            if (Pout != Convert.ToDouble(array.MODEL.PLANT.Pout))
+            if (Pout != Convert.ToDouble(data.MODEL.PLANT.Pout))
             {
                 status = 1;
             }
-            Pout = Convert.ToDouble(array.MODEL.PLANT.Pout);
+            Pout = Convert.ToDouble(data.MODEL.PLANT.Pout);
 
-            if (Vout_SenseMax != Convert.ToDouble(array.MODEL.PLANT.Vout_SenseMax))
+            if (Vout_SenseMax != Convert.ToDouble(data.MODEL.PLANT.Vout_SenseMax))
             {
                 status = 1;
             }
-            Vout_SenseMax = Convert.ToDouble(array.MODEL.PLANT.Vout_SenseMax);
+            Vout_SenseMax = Convert.ToDouble(data.MODEL.PLANT.Vout_SenseMax);
 
-            if (I_SenseMax != Convert.ToDouble(array.MODEL.PLANT.I_SenseMax))
+            if (I_SenseMax != Convert.ToDouble(data.MODEL.PLANT.I_SenseMax))
             {
                 status = 1;
             }
-            I_SenseMax = Convert.ToDouble(array.MODEL.PLANT.I_SenseMax);
+            I_SenseMax = Convert.ToDouble(data.MODEL.PLANT.I_SenseMax);
 
-            if (Rfltr != Convert.ToDouble(array.MODEL.PLANT.Rfltr))
+            if (Rfltr != Convert.ToDouble(data.MODEL.PLANT.Rfltr))
             {
                 status = 1;
             }
-            Rfltr = Convert.ToDouble(array.MODEL.PLANT.Rfltr);
+            Rfltr = Convert.ToDouble(data.MODEL.PLANT.Rfltr);
 
-            if (Li != Convert.ToDouble(array.MODEL.PLANT.Li))
+            if (Li != Convert.ToDouble(data.MODEL.PLANT.Li))
             {
                 status = 1;
             }
-            Li = Convert.ToDouble(array.MODEL.PLANT.Li);
+            Li = Convert.ToDouble(data.MODEL.PLANT.Li);
 
-            if (Ri != Convert.ToDouble(array.MODEL.PLANT.Ri))
+            if (Ri != Convert.ToDouble(data.MODEL.PLANT.Ri))
             {
                 status = 1;
             }
-            Ri = Convert.ToDouble(array.MODEL.PLANT.Ri);
+            Ri = Convert.ToDouble(data.MODEL.PLANT.Ri);
 
-            if (Cf != Convert.ToDouble(array.MODEL.PLANT.Cf))
+            if (Cf != Convert.ToDouble(data.MODEL.PLANT.Cf))
             {
                 status = 1;
             }
-            Cf = Convert.ToDouble(array.MODEL.PLANT.Cf);
+            Cf = Convert.ToDouble(data.MODEL.PLANT.Cf);
 
-            if (Rcf != Convert.ToDouble(array.MODEL.PLANT.Rcf))
+            if (Rcf != Convert.ToDouble(data.MODEL.PLANT.Rcf))
             {
                 status = 1;
             }
-            Rcf = Convert.ToDouble(array.MODEL.PLANT.Rcf);
+            Rcf = Convert.ToDouble(data.MODEL.PLANT.Rcf);
 
-            if (Cfltr != Convert.ToDouble(array.MODEL.PLANT.Cfltr))
+            if (Cfltr != Convert.ToDouble(data.MODEL.PLANT.Cfltr))
             {
                 status = 1;
             }
-            Cfltr = Convert.ToDouble(array.MODEL.PLANT.Cfltr);
+            Cfltr = Convert.ToDouble(data.MODEL.PLANT.Cfltr);
 
 
             Vref_ADC = 3.3;
