@@ -1129,17 +1129,17 @@ namespace BuckVMC_PowerStageModel {
         /// strict, so a sample equal to value counts as "not greater".
         /// </summary>
         public int FindFirstOccurance(double value, double[] array_value, double array_length) {
-            double temp1 = array_value[0];
-            bool greater = (temp1 > value);
+            double sample = array_value[0];
+            bool greater = (sample > value);
             
             int j = 0;
             // Stops at array_length - 1 so that array_value[j] never reads past the last element.
-            while (((temp1 > value) == greater) && (j < (array_length - 1)))
+            while (((sample > value) == greater) && (j < (array_length - 1)))
             {
                 j++;
-                temp1 = array_value[j];
+                sample = array_value[j];
             }
-            if ((temp1 > value) == greater)
+            if ((sample > value) == greater)
                 j = -1;
 
             //j is the index in rad freq such that magnitude of open loop is less than 0 dB

@@ -727,16 +727,16 @@ namespace PowerStageModel
         /// </summary>
         public bool CheckValidity(TextBox txtBx)
         {
-            Regex regex4 = new Regex(@"[^0-9.]");
-            Regex regex5 = new Regex(@"[.][0-9]*[.]");
-            Regex regex6 = new Regex(@"[0-9]");
+            Regex regex_not_double = new Regex(@"[^0-9.]");
+            Regex regex_double_period = new Regex(@"[.][0-9]*[.]");
+            Regex regex_contains_number = new Regex(@"[0-9]");
 
 
             bool ret = false;
 
 
             string curString = txtBx.Text;
-            if (!regex4.IsMatch(curString)  && regex6.IsMatch(curString) && !regex5.IsMatch(curString))
+            if (!regex_not_double.IsMatch(curString)  && regex_contains_number.IsMatch(curString) && !regex_double_period.IsMatch(curString))
             {
 
                 ret = true;
@@ -754,8 +754,8 @@ namespace PowerStageModel
         /// </summary>
         public void UpdateXML()
         {
-            // temp is a save flag: 1 saves, 0 cancels.
-            var temp = 1;
+            // 1 saves, 0 cancels.
+            var save = 1;
 
             // Oversized coefficients are reported but can still be saved. COMP_ABS_LIMIT comes
             // from the project file and defaults to 300. The same test drives WarningSign in
@@ -767,12 +767,12 @@ namespace PowerStageModel
             {
                 MessageBoxResult result = MessageBox.Show("Coefficients too large and may not be usable by the controller! \n \n Do you still want to save ?", "Warning!", MessageBoxButton.YesNo);
                 if (result == MessageBoxResult.Yes)
-                    temp= 1;
+                    save= 1;
                 else
-                    temp = 0;
+                    save = 0;
             }
 
-            if (temp==1)
+            if (save==1)
             {
 
                 if ((int)enumCompDesignerGUIMode.COMPENSATOR_DESIGN_ONLY != CompensationDesignerMode)
@@ -786,27 +786,27 @@ namespace PowerStageModel
                     doc.XmlResolver = null;
                     doc.Load(Plant_XML_Data_path);
 
-                    XmlNode temp1; // declare an XmlNode
-                    temp1 = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/MODEL_STYLE");
-                    temp1.InnerText = Convert.ToString(MODEL_STYLE);
+                    XmlNode node;
+                    node = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/MODEL_STYLE");
+                    node.InnerText = Convert.ToString(MODEL_STYLE);
 
-                    temp1 = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/COMP_NUM");
-                    temp1.InnerText = Convert.ToString(COMP_NUM);
+                    node = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/COMP_NUM");
+                    node.InnerText = Convert.ToString(COMP_NUM);
 
-                    temp1 = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/COMP_STYLE");
+                    node = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/COMP_STYLE");
                     // The style is saved from Designed_Comp.TUNING, the live value, not from
                     // COMP_STYLE.
-                    temp1.InnerText = Convert.ToString(Designed_Comp.TUNING);
+                    node.InnerText = Convert.ToString(Designed_Comp.TUNING);
 
-                    temp1 = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/SFRAPATH");
-                    temp1.InnerText = Convert.ToString(SFRAPATH);
+                    node = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/SFRAPATH");
+                    node.InnerText = Convert.ToString(SFRAPATH);
 
                     // Only in SFRA tuning mode is the control frequency user-editable, so only
                     // then is it written back to the plant section.
                     if ((int)enumCompDesignerGUIMode.SFRA_TUNING_MODE == CompensationDesignerMode)
                     {
-                        temp1 = doc.SelectSingleNode("/MODEL/PLANT/Fctrl");
-                        temp1.InnerText = Convert.ToString(Fctrl);
+                        node = doc.SelectSingleNode("/MODEL/PLANT/Fctrl");
+                        node.InnerText = Convert.ToString(Fctrl);
                     }
 
                     doc.Save(Plant_XML_Data_path);
@@ -821,7 +821,7 @@ namespace PowerStageModel
         /// </summary>
         public void UpdateJSON()
         {
-            var temp = 1;
+            var save = 1;
 
             if ((System.Math.Abs(Designed_Comp.B0) > COMP_ABS_LIMIT) || (System.Math.Abs(Designed_Comp.B1) > COMP_ABS_LIMIT)
                        || (System.Math.Abs(Designed_Comp.B2) > COMP_ABS_LIMIT) || (System.Math.Abs(Designed_Comp.B3) > COMP_ABS_LIMIT)
@@ -830,12 +830,12 @@ namespace PowerStageModel
             {
                 MessageBoxResult result = MessageBox.Show("Coefficients too large and may not be usable by the controller! \n \n Do you still want to save ?", "Warning!", MessageBoxButton.YesNo);
                 if (result == MessageBoxResult.Yes)
-                    temp = 1;
+                    save = 1;
                 else
-                    temp = 0;
+                    save = 0;
             }
 
-            if (temp == 1)
+            if (save == 1)
             {
 
                 if ((int)enumCompDesignerGUIMode.COMPENSATOR_DESIGN_ONLY != CompensationDesignerMode)
@@ -961,33 +961,33 @@ namespace PowerStageModel
             doc.XmlResolver = null;
             doc.Load(Plant_XML_Data_path);
 
-            XmlNode temp; // declare an XmlNode
+            XmlNode node;
 
 
-            temp = doc.SelectSingleNode("/MODEL/ID");
-            ID = Convert.ToInt16(temp.InnerText);
+            node = doc.SelectSingleNode("/MODEL/ID");
+            ID = Convert.ToInt16(node.InnerText);
             
-            temp = doc.SelectSingleNode("/MODEL/PLANT/ProjectNonModifiable");
-            PROJNONMODIFIABLE = Convert.ToInt16(temp.InnerText);
+            node = doc.SelectSingleNode("/MODEL/PLANT/ProjectNonModifiable");
+            PROJNONMODIFIABLE = Convert.ToInt16(node.InnerText);
 
             // Get the number of compensator
-            temp = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/COMP_NUM");
-            COMP_NUM = Convert.ToInt16(temp.InnerText);
+            node = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/COMP_NUM");
+            COMP_NUM = Convert.ToInt16(node.InnerText);
 
             // Style of Compensator
-            temp = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/COMP_STYLE");
-            COMP_STYLE = Convert.ToInt16(temp.InnerText);
+            node = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/COMP_STYLE");
+            COMP_STYLE = Convert.ToInt16(node.InnerText);
 
             // Style of Model
-            temp = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/MODEL_STYLE");
-            MODEL_STYLE = Convert.ToInt16(temp.InnerText);
+            node = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/MODEL_STYLE");
+            MODEL_STYLE = Convert.ToInt16(node.InnerText);
 
             // SFRA Data file path
-            temp = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/SFRAPATH");
-            SFRAPATH = temp.InnerText;
+            node = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/SFRAPATH");
+            SFRAPATH = node.InnerText;
 
-            temp = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/COMP_ABS_LIMIT");
-            COMP_ABS_LIMIT = Convert.ToDouble(temp.InnerText);
+            node = doc.SelectSingleNode("/MODEL/COMP_OPTIONS/COMP_ABS_LIMIT");
+            COMP_ABS_LIMIT = Convert.ToDouble(node.InnerText);
 
 
             switch (ID)
@@ -2688,15 +2688,15 @@ namespace PowerStageModel
         public int FindFirstOccurance(double value, double[] array_value, double array_length)
         {
 
-            double c = array_value[0];
-            bool rising1 = (c > value);
+            double sample = array_value[0];
+            bool greater = (sample > value);
             int i = 0;
-            while ((c > value) == rising1 && (i < (array_length - 1)))
+            while ((sample > value) == greater && (i < (array_length - 1)))
             {
                 i++;
-                c = array_value[i];
+                sample = array_value[i];
             }
-            if ((c > value) == rising1)
+            if ((sample > value) == greater)
             {
                 i = -1;
             }
