@@ -17,11 +17,10 @@ namespace ILPFC_Model
                 // converts to rad/s.
                 Complex j = new Complex(0, 2 * pi * Freq_Array[i]);
                 Complex ILPFC_Plant_pa = new Complex(0, 0);
-                Complex ILPFC_Plant_other = new Complex(0, 0);
 
 
                 /* Input filter and conduction losses */
-                ILPFC_Plant_other = Complex.Divide(one, (Complex.Divide(j, wp_fltr) + one));
+                Complex ILPFC_Plant_other = Complex.Divide(one, (Complex.Divide(j, wp_fltr) + one));
 
                 // Tuning 1 gives the current-loop plant, 2 the voltage loop; any other value
                 // leaves Freq_Response_Plant[i] unwritten.
@@ -45,7 +44,6 @@ namespace ILPFC_Model
                         /* Part 1 */
                         Complex G_ii_part_1 = Complex.Multiply(L,j) + DCR;
                         /* Part 2 */
-                        Complex Z_p_in = new Complex(0,0);
                         // Real-valued, so it is a constant gain and not frequency dependent.
                         Complex R_zp = new Complex(lcf*Celec,0);
                         Complex Gedes_zp_n = Complex.Multiply(R_zp, Complex.Multiply(j,j));
@@ -53,11 +51,10 @@ namespace ILPFC_Model
                         Complex Gedes_zp = Complex.Multiply(Gedes_zp_d, j);
                         // Output capacitor impedance (lcf·C·s² + ESR·C·s + 1)/(C·s), an ESL-ESR-C
                         // series branch; at zero frequency the division by C·s is by zero.
-                        Z_p_in = Complex.Divide((Gedes_zp_n + Gedes_zp + one), Complex.Multiply(Celec, j));
+                        Complex Z_p_in = Complex.Divide((Gedes_zp_n + Gedes_zp + one), Complex.Multiply(Celec, j));
                         /* Part 3 */
-                        Complex G_ii_part_3 = new Complex(0, 0);
                         // Load and capacitor impedances combined in parallel.
-                        G_ii_part_3 = Complex.Divide(Complex.Multiply(ZL, Z_p_in), ZL + Z_p_in);
+                        Complex G_ii_part_3 = Complex.Divide(Complex.Multiply(ZL, Z_p_in), ZL + Z_p_in);
 
                         /* Part 4 */
                         Complex G_ii_part_4 = Complex.Multiply(Complex.Multiply(re, d), one - d) + (G_ii_part_1) + Complex.Multiply(Complex.Multiply(one - d, one - d), G_ii_part_3);

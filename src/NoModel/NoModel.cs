@@ -24,17 +24,17 @@ namespace NoModel
             // is updated.
             xml_document.Load(xml_data_path);
 
-            XmlNode Fsw_node = xml_document.SelectSingleNode("/MODEL/PLANT/Fsw");
+            XmlNode node = xml_document.SelectSingleNode("/MODEL/PLANT/Fsw");
             // Starts as 0 and returns 1 if Fsw or Fctrl differs from the last read. On the first
             // read, any nonzero value counts as changed.
-            if(Fsw != Convert.ToDouble(Fsw_node.InnerText))
+            if(Fsw != Convert.ToDouble(node.InnerText))
                 parameter_changed = 1;
-            Fsw = Convert.ToDouble(Fsw_node.InnerText);
+            Fsw = Convert.ToDouble(node.InnerText);
 
-            Fsw_node = xml_document.SelectSingleNode("/MODEL/PLANT/Fctrl");
-            if (Fctrl != Convert.ToDouble(Fsw_node.InnerText))
+            node = xml_document.SelectSingleNode("/MODEL/PLANT/Fctrl");
+            if (Fctrl != Convert.ToDouble(node.InnerText))
                 parameter_changed = 1;
-            Fctrl = Convert.ToDouble(Fsw_node.InnerText);
+            Fctrl = Convert.ToDouble(node.InnerText);
 
             // Ts is the control sampling period, derived from Fctrl, not Fsw: Fctrl = 20000 gives
             // Ts = 0.00005 s. A zero Fctrl gives an infinite Ts with no exception.

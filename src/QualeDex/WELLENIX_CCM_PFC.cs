@@ -34,78 +34,78 @@ namespace QualeDex
         /// </summary>
         public int Read_Plant(string xml_data_path)
         {
-            int xml_update = (int)0;
+            int xml_update = 0;
 
             XmlDocument loader_data = new XmlDocument();
             loader_data.Load(xml_data_path);
 
-            XmlNode loder_val = loader_data.SelectSingleNode("/MODEL/PLANT/Fsw");
+            XmlNode node = loader_data.SelectSingleNode("/MODEL/PLANT/Fsw");
             // Each field is compared with its previous value before being overwritten, so the
             // return flag is 1 if any one of the values differs from the last load. On the first
             // call every field starts at 0, and Cfltr, Tuning and Convert default to 0 as well, so
             // a file of all zeros reports no change.
-            if (Fsw != Convert.ToDouble(loder_val.InnerText)) xml_update = 1;
-            Fsw = Convert.ToDouble(loder_val.InnerText);
+            if (Fsw != Convert.ToDouble(node.InnerText)) xml_update = 1;
+            Fsw = Convert.ToDouble(node.InnerText);
 
-            loder_val = loader_data.SelectSingleNode("/MODEL/PLANT/Fctrl");
-            if (Fctrl != Convert.ToDouble(loder_val.InnerText)) xml_update = 1;
-            Fctrl = Convert.ToDouble(loder_val.InnerText);
+            node = loader_data.SelectSingleNode("/MODEL/PLANT/Fctrl");
+            if (Fctrl != Convert.ToDouble(node.InnerText)) xml_update = 1;
+            Fctrl = Convert.ToDouble(node.InnerText);
 
-            loder_val = loader_data.SelectSingleNode("/MODEL/PLANT/Interleaving");
-            if (Interleaving != Convert.ToDouble(loder_val.InnerText)) xml_update = 1;
-            Interleaving = Convert.ToDouble(loder_val.InnerText);
+            node = loader_data.SelectSingleNode("/MODEL/PLANT/Interleaving");
+            if (Interleaving != Convert.ToDouble(node.InnerText)) xml_update = 1;
+            Interleaving = Convert.ToDouble(node.InnerText);
 
-            loder_val = loader_data.SelectSingleNode("/MODEL/PLANT/Vin");
-            if (Vin != Convert.ToDouble(loder_val.InnerText)) xml_update = 1;
-            Vin = Convert.ToDouble(loder_val.InnerText);
+            node = loader_data.SelectSingleNode("/MODEL/PLANT/Vin");
+            if (Vin != Convert.ToDouble(node.InnerText)) xml_update = 1;
+            Vin = Convert.ToDouble(node.InnerText);
 
-            loder_val = loader_data.SelectSingleNode("/MODEL/PLANT/Tuning");
-            if (Tuning != Convert.ToDouble(loder_val.InnerText)) xml_update = 1;
-            Tuning = Convert.ToDouble(loder_val.InnerText);
+            node = loader_data.SelectSingleNode("/MODEL/PLANT/Tuning");
+            if (Tuning != Convert.ToDouble(node.InnerText)) xml_update = 1;
+            Tuning = Convert.ToDouble(node.InnerText);
 
-            loder_val = loader_data.SelectSingleNode("/MODEL/PLANT/Vout");
-            if (Vout != Convert.ToDouble(loder_val.InnerText)) xml_update = 1;
-            Vout = Convert.ToDouble(loder_val.InnerText);
+            node = loader_data.SelectSingleNode("/MODEL/PLANT/Vout");
+            if (Vout != Convert.ToDouble(node.InnerText)) xml_update = 1;
+            Vout = Convert.ToDouble(node.InnerText);
 
-            loder_val = loader_data.SelectSingleNode("/MODEL/PLANT/Pout");
-            if (Pout != Convert.ToDouble(loder_val.InnerText)) xml_update = 1;
-            Pout = Convert.ToDouble(loder_val.InnerText);
+            node = loader_data.SelectSingleNode("/MODEL/PLANT/Pout");
+            if (Pout != Convert.ToDouble(node.InnerText)) xml_update = 1;
+            Pout = Convert.ToDouble(node.InnerText);
 
-            loder_val = loader_data.SelectSingleNode("/MODEL/PLANT/Vout_SenseMax");
-            if (Vout_SenseMax != Convert.ToDouble(loder_val.InnerText)) xml_update = 1;
-            Vout_SenseMax = Convert.ToDouble(loder_val.InnerText);
+            node = loader_data.SelectSingleNode("/MODEL/PLANT/Vout_SenseMax");
+            if (Vout_SenseMax != Convert.ToDouble(node.InnerText)) xml_update = 1;
+            Vout_SenseMax = Convert.ToDouble(node.InnerText);
 
-            loder_val = loader_data.SelectSingleNode("/MODEL/PLANT/Vin_SenseMax");
-            if (Vin_SenseMax != Convert.ToDouble(loder_val.InnerText)) xml_update = 1;
-            Vin_SenseMax = Convert.ToDouble(loder_val.InnerText);
+            node = loader_data.SelectSingleNode("/MODEL/PLANT/Vin_SenseMax");
+            if (Vin_SenseMax != Convert.ToDouble(node.InnerText)) xml_update = 1;
+            Vin_SenseMax = Convert.ToDouble(node.InnerText);
 
-            loder_val = loader_data.SelectSingleNode("/MODEL/PLANT/I_SenseMax");
-            if (I_SenseMax != Convert.ToDouble(loder_val.InnerText)) xml_update = 1;
-            I_SenseMax = Convert.ToDouble(loder_val.InnerText);
+            node = loader_data.SelectSingleNode("/MODEL/PLANT/I_SenseMax");
+            if (I_SenseMax != Convert.ToDouble(node.InnerText)) xml_update = 1;
+            I_SenseMax = Convert.ToDouble(node.InnerText);
 
-            loder_val = loader_data.SelectSingleNode("/MODEL/PLANT/Rfltr");
-            if (Rfltr != Convert.ToDouble(loder_val.InnerText)) xml_update = 1;
-            Rfltr = Convert.ToDouble(loder_val.InnerText);
+            node = loader_data.SelectSingleNode("/MODEL/PLANT/Rfltr");
+            if (Rfltr != Convert.ToDouble(node.InnerText)) xml_update = 1;
+            Rfltr = Convert.ToDouble(node.InnerText);
 
-            loder_val = loader_data.SelectSingleNode("/MODEL/PLANT/Li");
-            if (Li != Convert.ToDouble(loder_val.InnerText)) xml_update = 1;
-            Li = Convert.ToDouble(loder_val.InnerText);
+            node = loader_data.SelectSingleNode("/MODEL/PLANT/Li");
+            if (Li != Convert.ToDouble(node.InnerText)) xml_update = 1;
+            Li = Convert.ToDouble(node.InnerText);
 
-            loder_val = loader_data.SelectSingleNode("/MODEL/PLANT/Ri");
-            if (Ri != Convert.ToDouble(loder_val.InnerText)) xml_update = 1;
-            Ri = Convert.ToDouble(loder_val.InnerText);
+            node = loader_data.SelectSingleNode("/MODEL/PLANT/Ri");
+            if (Ri != Convert.ToDouble(node.InnerText)) xml_update = 1;
+            Ri = Convert.ToDouble(node.InnerText);
 
-            loder_val = loader_data.SelectSingleNode("/MODEL/PLANT/Cf");
-            if (Cf != Convert.ToDouble(loder_val.InnerText)) xml_update = 1;
-            Cf = Convert.ToDouble(loder_val.InnerText);
+            node = loader_data.SelectSingleNode("/MODEL/PLANT/Cf");
+            if (Cf != Convert.ToDouble(node.InnerText)) xml_update = 1;
+            Cf = Convert.ToDouble(node.InnerText);
 
-            loder_val = loader_data.SelectSingleNode("/MODEL/PLANT/Rcf");
-            if (Rcf != Convert.ToDouble(loder_val.InnerText)) xml_update = 1;
-            Rcf = Convert.ToDouble(loder_val.InnerText);
+            node = loader_data.SelectSingleNode("/MODEL/PLANT/Rcf");
+            if (Rcf != Convert.ToDouble(node.InnerText)) xml_update = 1;
+            Rcf = Convert.ToDouble(node.InnerText);
 
-            loder_val = loader_data.SelectSingleNode("/MODEL/PLANT/Cfltr");
-            if (Cfltr != Convert.ToDouble(loder_val.InnerText)) xml_update = 1;
-            Cfltr = Convert.ToDouble(loder_val.InnerText);
+            node = loader_data.SelectSingleNode("/MODEL/PLANT/Cfltr");
+            if (Cfltr != Convert.ToDouble(node.InnerText)) xml_update = 1;
+            Cfltr = Convert.ToDouble(node.InnerText);
 
             Vref_ADC = 3.3;
 

@@ -12,7 +12,7 @@ namespace TINV_Model {
         /// </summary>
         public void CreatePlantFRA(int array_length, double[] Freq_Array, Complex[] Freq_Response_Plant) {
 
-            Complex ct1 = new Complex(1, 0);
+            Complex one = new Complex(1, 0);
             
             for (int count = 0; count < array_length; count++)
             {
@@ -20,19 +20,18 @@ namespace TINV_Model {
                 var freq = Freq_Array[count];
                 
                 Complex s1 = new Complex(0, 2 * pi * freq);
-                Complex Hfltr = new Complex(0, 0);
-                Hfltr = Complex.Divide(ct1, (Complex.Multiply(s1, new Complex(Rfltr * Cfltr, 0)) + ct1));
+                Complex Hfltr = Complex.Divide(one, (Complex.Multiply(s1, new Complex(Rfltr * Cfltr, 0)) + one));
                 // Loop delay of Ts plus half a PWM period, so e^(-s(Ts+Tpwm/2)) only rotates
                 // phase.
                 var k = Complex.Exp(Complex.Multiply(-s1, Ts + 0.5 * Tpwm));
                 
                 Complex z1 = Complex.Multiply(s1, new Complex(Li, 0)) + Ri;
                 Complex z2 = Complex.Multiply(s1, new Complex(Lg, 0)) + Rg;
-                Complex zCf = Complex.Divide(new Complex(1, 0), Complex.Multiply(s1, new Complex(Cf, 0))) + new Complex(Rf, 0);
+                Complex zCf = Complex.Divide(one, Complex.Multiply(s1, new Complex(Cf, 0))) + new Complex(Rf, 0);
                 // Zl is Li in series with the damped Cf branch in parallel with Lg; zCf + z2 going
                 // to zero blows up.
                 Complex Zl = z1 + Complex.Divide(Complex.Multiply(zCf, z2), (zCf + z2));
-                Complex zCo = Complex.Divide(new Complex(1, 0), Complex.Multiply(s1, new Complex(Co, 0))) + new Complex(1 * Ro, 0);
+                Complex zCo = Complex.Divide(one, Complex.Multiply(s1, new Complex(Co, 0))) + new Complex(Ro, 0);
                 Complex z3 = Complex.Divide(Complex.Multiply(zCo, new Complex(RL, 0)), zCo + RL);
 
                 // Tuning other than 1 or 2 leaves that entry unchanged.

@@ -47,71 +47,70 @@ namespace ViennaRectifier_Model
         /// </summary>
         public int Read_Plant(string xml_data_path)
         {
-            // Despite its name, a value of 1 means something changed.
-            int same = 0;
+            int changed = 0;
             XmlDocument xmlDoc = new XmlDocument();
             // With no resolver, external DTDs and entities named in the model file are not
             // fetched.
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(xml_data_path);
 
-            XmlNode oldFsw = xmlDoc.SelectSingleNode("/MODEL/PLANT/Fsw");
+            XmlNode Fsw_node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Fsw");
             // This is an exact floating-point comparison, so the same number written differently
             // in the file still compares equal once parsed.
-            if (Fsw != Convert.ToDouble(oldFsw.InnerText)) same = 1;
-            Fsw = Convert.ToDouble(oldFsw.InnerText);                    // 低频开关频率  [Hz]
+            if (Fsw != Convert.ToDouble(Fsw_node.InnerText)) changed = 1;
+            Fsw = Convert.ToDouble(Fsw_node.InnerText);                    // 低频开关频率  [Hz]
 
-            XmlNode oldFctrl = xmlDoc.SelectSingleNode("/MODEL/PLANT/Fctrl");
-            if (Fctrl != Convert.ToDouble(oldFctrl.InnerText)) same = 1;
-            Fctrl = Convert.ToDouble(oldFctrl.InnerText);                // 控制器采样频率
+            XmlNode Fctrl_node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Fctrl");
+            if (Fctrl != Convert.ToDouble(Fctrl_node.InnerText)) changed = 1;
+            Fctrl = Convert.ToDouble(Fctrl_node.InnerText);                // 控制器采样频率
 
-            XmlNode oldVin = xmlDoc.SelectSingleNode("/MODEL/PLANT/Vin");
-            if (Vin != Convert.ToDouble(oldVin.InnerText)) same = 1;
-            Vin = Convert.ToDouble(oldVin.InnerText);                    // 输入电压
+            XmlNode Vin_node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Vin");
+            if (Vin != Convert.ToDouble(Vin_node.InnerText)) changed = 1;
+            Vin = Convert.ToDouble(Vin_node.InnerText);                    // 输入电压
 
-            XmlNode oldTuning = xmlDoc.SelectSingleNode("/MODEL/PLANT/Tuning");
-            if (Tuning != Convert.ToDouble(oldTuning.InnerText)) same = 1;
-            Tuning = Convert.ToDouble(oldTuning.InnerText);              // 整定时间
+            XmlNode Tuning_node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Tuning");
+            if (Tuning != Convert.ToDouble(Tuning_node.InnerText)) changed = 1;
+            Tuning = Convert.ToDouble(Tuning_node.InnerText);              // 整定时间
 
-            XmlNode oldVout = xmlDoc.SelectSingleNode("/MODEL/PLANT/Vout");
-            if (Vout != Convert.ToDouble(oldVout.InnerText)) same = 1;
-            Vout = Convert.ToDouble(oldVout.InnerText);                  // 输出电压
+            XmlNode Vout_node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Vout");
+            if (Vout != Convert.ToDouble(Vout_node.InnerText)) changed = 1;
+            Vout = Convert.ToDouble(Vout_node.InnerText);                  // 输出电压
 
-            XmlNode oldPout = xmlDoc.SelectSingleNode("/MODEL/PLANT/Pout");
-            if (Pout != Convert.ToDouble(oldPout.InnerText)) same = 1;
-            Pout = Convert.ToDouble(oldPout.InnerText);                  // 输出功率
+            XmlNode Pout_node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Pout");
+            if (Pout != Convert.ToDouble(Pout_node.InnerText)) changed = 1;
+            Pout = Convert.ToDouble(Pout_node.InnerText);                  // 输出功率
 
-            XmlNode oldVout_SenseMax = xmlDoc.SelectSingleNode("/MODEL/PLANT/Vout_SenseMax");
-            if (Vout_SenseMax != Convert.ToDouble(oldVout_SenseMax.InnerText)) same = 1;
-            Vout_SenseMax = Convert.ToDouble(oldVout_SenseMax.InnerText); // 电压采样最大值
+            XmlNode Vout_SenseMax_node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Vout_SenseMax");
+            if (Vout_SenseMax != Convert.ToDouble(Vout_SenseMax_node.InnerText)) changed = 1;
+            Vout_SenseMax = Convert.ToDouble(Vout_SenseMax_node.InnerText); // 电压采样最大值
 
-            XmlNode oldI_SenseMax = xmlDoc.SelectSingleNode("/MODEL/PLANT/I_SenseMax");
-            if (I_SenseMax != Convert.ToDouble(oldI_SenseMax.InnerText)) same = 1;
-            I_SenseMax = Convert.ToDouble(oldI_SenseMax.InnerText);      // 电流采样最大值
+            XmlNode I_SenseMax_node = xmlDoc.SelectSingleNode("/MODEL/PLANT/I_SenseMax");
+            if (I_SenseMax != Convert.ToDouble(I_SenseMax_node.InnerText)) changed = 1;
+            I_SenseMax = Convert.ToDouble(I_SenseMax_node.InnerText);      // 电流采样最大值
 
-            XmlNode oldRfltr = xmlDoc.SelectSingleNode("/MODEL/PLANT/Rfltr");
-            if (Rfltr != Convert.ToDouble(oldRfltr.InnerText)) same = 1;
-            Rfltr = Convert.ToDouble(oldRfltr.InnerText);                // 高频高通滤波电阻
+            XmlNode Rfltr_node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Rfltr");
+            if (Rfltr != Convert.ToDouble(Rfltr_node.InnerText)) changed = 1;
+            Rfltr = Convert.ToDouble(Rfltr_node.InnerText);                // 高频高通滤波电阻
 
-            XmlNode oldLi = xmlDoc.SelectSingleNode("/MODEL/PLANT/Li");
-            if (Li != Convert.ToDouble(oldLi.InnerText)) same = 1;
-            Li = Convert.ToDouble(oldLi.InnerText);                      // 滤波电感Li
+            XmlNode Li_node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Li");
+            if (Li != Convert.ToDouble(Li_node.InnerText)) changed = 1;
+            Li = Convert.ToDouble(Li_node.InnerText);                      // 滤波电感Li
             
-            XmlNode oldRi = xmlDoc.SelectSingleNode("/MODEL/PLANT/Ri");
-            if (Ri != Convert.ToDouble(oldRi.InnerText)) same = 1;
-            Ri = Convert.ToDouble(oldRi.InnerText);                      // 滤波电感Li的串联电阻Ri
+            XmlNode Ri_node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Ri");
+            if (Ri != Convert.ToDouble(Ri_node.InnerText)) changed = 1;
+            Ri = Convert.ToDouble(Ri_node.InnerText);                      // 滤波电感Li的串联电阻Ri
 
-            XmlNode oldCf = xmlDoc.SelectSingleNode("/MODEL/PLANT/Cf");
-            if (Cf != Convert.ToDouble(oldCf.InnerText)) same = 1;
-            Cf = Convert.ToDouble(oldCf.InnerText);                      // 谐振电容
+            XmlNode Cf_node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Cf");
+            if (Cf != Convert.ToDouble(Cf_node.InnerText)) changed = 1;
+            Cf = Convert.ToDouble(Cf_node.InnerText);                      // 谐振电容
 
-            XmlNode oldRcf = xmlDoc.SelectSingleNode("/MODEL/PLANT/Rcf");
-            if (Rcf != Convert.ToDouble(oldRcf.InnerText)) same = 1;
-            Rcf = Convert.ToDouble(oldRcf.InnerText);                    // 谐振电容Cf的串联电阻Rcf
+            XmlNode Rcf_node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Rcf");
+            if (Rcf != Convert.ToDouble(Rcf_node.InnerText)) changed = 1;
+            Rcf = Convert.ToDouble(Rcf_node.InnerText);                    // 谐振电容Cf的串联电阻Rcf
 
-            XmlNode oldCfltr = xmlDoc.SelectSingleNode("/MODEL/PLANT/Cfltr");
-            if (Cfltr != Convert.ToDouble(oldCfltr.InnerText)) same = 1;
-            Cfltr = Convert.ToDouble(oldCfltr.InnerText);                // 高频高通滤波电容
+            XmlNode Cfltr_node = xmlDoc.SelectSingleNode("/MODEL/PLANT/Cfltr");
+            if (Cfltr != Convert.ToDouble(Cfltr_node.InnerText)) changed = 1;
+            Cfltr = Convert.ToDouble(Cfltr_node.InnerText);                // 高频高通滤波电容
 
             // The derived values below are recomputed on every call and never feed into the
             // returned flag.
@@ -130,7 +129,7 @@ namespace ViennaRectifier_Model
             // The delay is half a switching period. For example, 10000 Hz gives Tpwm = 100 µs and
             // a delay of 50 µs.
             Tcomp_dly = 0.5 * Tpwm;
-            return same;
+            return changed;
         }
 
     }
