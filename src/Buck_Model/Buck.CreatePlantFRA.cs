@@ -16,7 +16,6 @@ namespace Buck_Model
 
 	
 		    Complex one   = new Complex(1,0);
-		    Complex Rfltr = new Complex(Cfltr_a*Rfltr_b,0);
 		
 
 	
@@ -26,17 +25,14 @@ namespace Buck_Model
 		
                 Complex jw = new Complex(0,2*pi*Freq_Array[i]);
 			
-                Complex Fltr  = new Complex(0,0);
 			    Complex Tfltr = new Complex(Rfltr_a*Cfltr_a,0);
 			    // First-order low-pass filter 1/(1 + sRC) on the feedback path.
-			    Fltr=Complex.Divide(one,Complex.Multiply(jw,Tfltr)+one);
+			    Complex Fltr=Complex.Divide(one,Complex.Multiply(jw,Tfltr)+one);
 	
 	
 	
 			    // Resistive load taken from the operating point, for example 12 V / 3 A = 4 Ω.
 			    Complex         R_Out  = new Complex(Vout/Iout,0);
-			    Complex  Zout = new Complex(0,0);
-			    Complex Zload = new Complex(0,0);
 	
 			    Complex   C2 = new Complex(Ccer,0);	
 			    Complex  R2 = new Complex(ESRcer*Ccer,0);
@@ -47,38 +43,30 @@ namespace Buck_Model
 			    Complex       L3        = new Complex(ESLelec*Celec,0);
 			    // (s²LC + sRC + 1)/(sC) equals sL + R + 1/(sC), the series impedance of each
 			    // capacitor with its ESR and ESL.
-			    Zout  = (Complex.Multiply(jw,Complex.Multiply(jw,L2)) + Complex.Multiply(jw,R2) + one) / (Complex.Multiply(jw,C2));
-			    Zload = (Complex.Multiply(jw,Complex.Multiply(jw,L3)) + Complex.Multiply(jw,R3) + one) / (Complex.Multiply(jw,C3));
+			    Complex Zout  = (Complex.Multiply(jw,Complex.Multiply(jw,L2)) + Complex.Multiply(jw,R2) + one) / (Complex.Multiply(jw,C2));
+			    Complex Zload = (Complex.Multiply(jw,Complex.Multiply(jw,L3)) + Complex.Multiply(jw,R3) + one) / (Complex.Multiply(jw,C3));
 
 	
 	
-			    Complex Zpar1 = new Complex(0,0);
 			    // Sum of admittances of the two capacitor branches. Adding the load admittance and
 			    // inverting gives the total output impedance.
-			    Zpar1 = Complex.Divide(one,Zout) + Complex.Divide(one,Zload);
-			    Complex Zpar11 = new Complex(0,0);
-			    Zpar11 = Complex.Divide(one,Zpar1);
+			    Complex Zpar1 = Complex.Divide(one,Zout) + Complex.Divide(one,Zload);
 
 
-                Complex Zpar2 = new Complex(0, 0);
-                Zpar2 = (Zpar1) + (Complex.Divide(one, R_Out));
+                Complex Zpar2 = (Zpar1) + (Complex.Divide(one, R_Out));
 
-			    Complex Zpar22 = new Complex(0,0);
-                Zpar22 = Complex.Divide(one, Zpar2);
+                Complex Zpar22 = Complex.Divide(one, Zpar2);
 
                 Complex        L = new Complex(this.L,0);	
 			    Complex       R = new Complex(this.R,0);
-                Complex Inductor = new Complex(0, 0);
-			    Inductor = (Complex.Multiply(jw,L) + R);
+			    Complex Inductor = (Complex.Multiply(jw,L) + R);
 
-                Complex Ratio = new Complex(0, 0);
-                Ratio = Complex.Divide(Inductor, Zpar22);
+                Complex Ratio = Complex.Divide(Inductor, Zpar22);
 
 
-                Complex Gvd = new Complex(0, 0);
                 Complex Vin1 = new Complex(Vin, 0);
                 // Vin/(1 + Zind/Zpar) is the divider Vin·Zpar/(Zpar + Zind).
-                Gvd = Complex.Divide(Vin1, one + Ratio);
+                Complex Gvd = Complex.Divide(Vin1, one + Ratio);
 
                 Complex Kfd = new Complex(Kfdbk,0);
                 Complex Kpw = new Complex(Kpwm,0);
@@ -87,10 +75,9 @@ namespace Buck_Model
                 Complex Tdelay = new Complex(1.0/Fctrl,0);
                 Tdelay=Complex.Multiply(Tdelay,jw);
 
-                Complex De = new Complex(0, 0);
                 // Zero-order-hold delay (1 - e^(-sT))/(sT) with T = 1/Fctrl. At a frequency of 0
                 // Hz this is 0/0 and gives NaN, so Freq_Array should start above zero.
-                De = Complex.Divide(one - (Complex.Divide(one, Complex.Exp(Tdelay))), Tdelay);
+                Complex De = Complex.Divide(one - (Complex.Divide(one, Complex.Exp(Tdelay))), Tdelay);
 
 
                 Freq_Response_Plant[i] = Complex.Multiply(Complex.Multiply(Gvd, Complex.Multiply(Fltr, Complex.Multiply(Kfd,Kpw))), De);

@@ -11,13 +11,12 @@ namespace QualeDex
         /// </summary>
         public void CreatePlantFRA(int array_length, double[] Freq_Array, Complex[] Freq_Response_Plant)
         {
-            Complex s = new Complex(1, 0);
+            Complex one = new Complex(1, 0);
             for (int k = 0; k < array_length; k++)
             {
                 Complex s_sen = new Complex(0, 2 * pi * Freq_Array[k]);
-                Complex Hi_seni = new Complex(0, 0);
                 // Sensing filter 1/(1 + sRC): at f = 1/(2π·Rfltr·Cfltr) the magnitude is 1/√2.
-                Hi_seni = Complex.Divide(s, Complex.Multiply(s_sen, new Complex(Rfltr * Cfltr, 0)) + s);
+                Complex Hi_seni = Complex.Divide(one, Complex.Multiply(s_sen, new Complex(Rfltr * Cfltr, 0)) + one);
                 // Delay of Ts plus half a PWM period, modeled as a pure phase lag e^(-sT).
                 Complex Tdc = Complex.Exp(Complex.Multiply(-s_sen, Ts + 0.5 * Tpwm));
                 Complex Gvi_s = Complex.Multiply(s_sen, new Complex(Li, 0)) + Ri;
@@ -28,7 +27,7 @@ namespace QualeDex
                 else if (Tuning == 2)
                 {
                     // Load ZL in parallel with Cf: ZL/(1 + s·Cf·ZL).
-                    Complex Zo_s = Complex.Divide(new Complex(ZL, 0), new Complex(1, 0) + Complex.Multiply(s_sen, new Complex(Cf * ZL, 0)));
+                    Complex Zo_s = Complex.Divide(new Complex(ZL, 0), one + Complex.Multiply(s_sen, new Complex(Cf * ZL, 0)));
 
                     Freq_Response_Plant[k] = Complex.Multiply(Complex.Multiply(Zo_s, Complex.Multiply(Hi_seni, new Complex(Kvo_gain / Kii_gain, 0))), new Complex(Vin_SenseMax / Vout_SenseMax, 0));
                 }

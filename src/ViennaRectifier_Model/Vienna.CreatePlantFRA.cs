@@ -15,8 +15,7 @@ namespace ViennaRectifier_Model
             for (int k = 0; k < array_length; k++)
             {
                 Complex s = new Complex(0, 2 * pi * Freq_Array[k]);
-                Complex HV = new Complex(0, 0);
-                HV = Complex.Divide(unityComplex, (Complex.Multiply(s, new Complex(Rfltr * Cfltr, 0))) + unityComplex);
+                Complex HV = Complex.Divide(unityComplex, (Complex.Multiply(s, new Complex(Rfltr * Cfltr, 0))) + unityComplex);
                 // Sample time plus half a PWM period, applied as a pure delay e^(-s·T).
                 Complex Delay = Complex.Exp(Complex.Multiply((-s), (Ts + 0.5 * Tpwm)));
                 Complex Z = Complex.Multiply(s, new Complex(Li, 0)) + Ri;
@@ -27,7 +26,7 @@ namespace ViennaRectifier_Model
                 else if (Tuning == 2)
                 {
                     // Load ZL in parallel with output capacitor Cf: ZL/(1+s·Cf·ZL).
-                    Complex ZoL = Complex.Divide(new Complex(ZL, 0), new Complex(1, 0) + Complex.Multiply(s, new Complex(Cf * ZL, 0)));
+                    Complex ZoL = Complex.Divide(new Complex(ZL, 0), unityComplex + Complex.Multiply(s, new Complex(Cf * ZL, 0)));
                     Freq_Response_Plant[k] = Complex.Multiply(ZoL, Complex.Multiply(HV, new Complex(Kvo_gain / Kii_gain, 0)));
                 }
             }
