@@ -109,7 +109,7 @@ namespace BuckVMC_PowerStageModel {
             // Read_SFRA_csv_Data falls back to 0 itself if the file is missing.
             if (MODEL_STYLE == 0)
             {
-                PlantStyle.SelectedIndex = (int)MODEL_STYLE;
+                PlantStyle.SelectedIndex = MODEL_STYLE;
                 array_length = 1000;
                 Freq_Array[0] = 1.0; //log10(Fctrl/2) Nyquist Frequency
                 // Sweep of array_length log-spaced points starting at 1 Hz. Each point is the
@@ -831,7 +831,7 @@ namespace BuckVMC_PowerStageModel {
             }
             
             //enable proper tuning text boxes for corresponding index
-            if (comp1.TUNING == 1)
+            if (comp1.TUNING == (int)Comp_Type.PID)
             {
                 PID_Panel.IsEnabled=true;
                 PoleZero_Panel.IsEnabled = false;
@@ -844,11 +844,11 @@ namespace BuckVMC_PowerStageModel {
                 p2_Q_Text.Text = "f";
                 p2_Q_subscript.Text = "p2";
             }
-            else if (comp1.TUNING >= 2 && comp1.TUNING <= 7)
+            else if (comp1.TUNING >= (int)Comp_Type.TWOPTWOZ && comp1.TUNING <= (int)Comp_Type.THREEPTHREEZ_1CP_1CZ)
             {
                 PID_Panel.IsEnabled = false;
                 PoleZero_Panel.IsEnabled = true;
-                if (comp1.TUNING == 2)
+                if (comp1.TUNING == (int)Comp_Type.TWOPTWOZ)
                 { 
                     z0_cz_Text.Text = "f";
                     z0_cz_subscript.Text = "z0";
@@ -861,7 +861,7 @@ namespace BuckVMC_PowerStageModel {
                     p2_Q.IsEnabled = false;
                     z2.IsEnabled = false;
                 }
-                else if (comp1.TUNING == 3)
+                else if (comp1.TUNING == (int)Comp_Type.THREEPTHREEZ)
                 {
                     z0_cz_Text.Text = "f";
                     z0_cz_subscript.Text = "z0";
@@ -874,7 +874,7 @@ namespace BuckVMC_PowerStageModel {
                     p2_Q.IsEnabled = true;
                     z2.IsEnabled = true;
                 }
-                else if (comp1.TUNING == 4)
+                else if (comp1.TUNING == (int)Comp_Type.TWOPTWOZ_1CZ)
                 {
                     // Complex-zero styles relabel the first two boxes as the resonant frequency
                     // and Q of the zero.
@@ -889,7 +889,7 @@ namespace BuckVMC_PowerStageModel {
                     p2_Q.IsEnabled = false;
                     z2.IsEnabled = false;
                 }
-                else if (comp1.TUNING == 5)
+                else if (comp1.TUNING == (int)Comp_Type.THREEPTHREEZ_1CP)
                 {
                     // Complex-pole styles relabel p1 and p2 as the resonant frequency and Q of the
                     // pole.
@@ -904,7 +904,7 @@ namespace BuckVMC_PowerStageModel {
                     p2_Q.IsEnabled = true;
                     z2.IsEnabled = true;
                 }
-                else if (comp1.TUNING == 6)
+                else if (comp1.TUNING == (int)Comp_Type.THREEPTHREEZ_1CZ)
                 {
                     z0_cz_Text.Text = "f";
                     z0_cz_subscript.Text = "rz";
@@ -917,7 +917,7 @@ namespace BuckVMC_PowerStageModel {
                     p2_Q.IsEnabled = true;
                     z2.IsEnabled = true;
                 }
-                else if (comp1.TUNING == 7)
+                else if (comp1.TUNING == (int)Comp_Type.THREEPTHREEZ_1CP_1CZ)
                 {
                     z0_cz_Text.Text = "f";
                     z0_cz_subscript.Text = "rz";
@@ -997,7 +997,7 @@ namespace BuckVMC_PowerStageModel {
         
         private void FindCriticalValues() {
             //--------------- Find BW -------------//
-            int line_on_hz = FindFirstOccurance((double)(0), Mag_Response_OL,array_length);
+            int line_on_hz = FindFirstOccurance(0, Mag_Response_OL,array_length);
             // The Nyquist lines sit at Fctrl/2, the top of the modelled sweep.
             NyquistLine.X1 = Fctrl / 2;
             NyquistLine2.X1 = Fctrl / 2;
@@ -1151,7 +1151,7 @@ namespace BuckVMC_PowerStageModel {
             double slope;
             if (ShowOLCurves == 1)
             {
-                if (comp1.TUNING == 1)
+                if (comp1.TUNING == (int)Comp_Type.PID)
                 {
                     Annot_P0.IsHidden = true;
                     Annot_P1.IsHidden = true;

@@ -394,7 +394,7 @@ namespace PowerStageModel
             // design-only mode.
             switch (ID)
             {
-                case 0:
+                case (int)enumPowerSUITE_PLantID.NO_PLANT:
                     if ((int) enumCompDesignerGUIMode.SFRA_TUNING_MODE == CompensationDesignerMode)
                     {
                         Title = "C2000 Compensation Designer GUI : Standalone SFRA Based Tuning";
@@ -621,7 +621,7 @@ namespace PowerStageModel
         {
             switch (ID)
             {
-                case 0:
+                case (int)enumPowerSUITE_PLantID.NO_PLANT:
                     UpdateGraph();
                     break;
                 case (int)enumPowerSUITE_PLantID.BUCK_VMC:
@@ -669,7 +669,7 @@ namespace PowerStageModel
 
             switch (ID)
             {
-                case 0:
+                case (int)enumPowerSUITE_PLantID.NO_PLANT:
                     UpdateGraph();
                     break;
                 case (int)enumPowerSUITE_PLantID.BUCK_VMC:
