@@ -227,7 +227,7 @@ namespace PowerStageModel
             if ((int)enumCompDesignerGUIMode.COMPENSATOR_DESIGN_ONLY == CompensationDesignerMode)
             {
                 //project non modifiable
-                ID = 0;
+                ID = (int)enumPowerSUITE_PLantID.NO_PLANT;
                 PROJNONMODIFIABLE = 0;
 
                 COMP_NUM = 1;
@@ -242,7 +242,7 @@ namespace PowerStageModel
 
                 // MODEL_STYLE 1 is NO_MATH_MODEL. PlantStyle position 1 is "SFRA Data", so
                 // ComboBox positions and enumModelStyle values line up one to one.
-                MODEL_STYLE = 1;
+                MODEL_STYLE = (int)enumModelStyle.NO_MATH_MODEL;
                 PlantStyle.SelectedIndex = 1;
 
                 CompensationDesignerMode = (int) (enumCompDesignerGUIMode.COMPENSATOR_DESIGN_ONLY);
