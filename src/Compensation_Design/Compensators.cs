@@ -93,8 +93,6 @@ namespace Compensation_Design
 
         public void twopoletwozero_Comp(int array_length, double[] Freq_Array, System.Numerics.Complex[] Frequency_Response_Comp, double Fswitch)
         {
-            System.Numerics.Complex s_comp = new System.Numerics.Complex(1.0, 0.0);
-            System.Numerics.Complex Resp_Comp = new System.Numerics.Complex(0.0, 0.0);
             for (int i = 0; i < array_length; i++)
             {
                 Frequency_Response_Comp[i] = get_twopoletwozeroFreqResponse(Freq_Array[i]);
@@ -115,10 +113,7 @@ namespace Compensation_Design
             System.Numerics.Complex s_value1 = new System.Numerics.Complex(0.0, 2 * pi * Freq1);
             System.Numerics.Complex z0_1_comp = new System.Numerics.Complex(this.z0_rad, 0.0);
             System.Numerics.Complex z1_1_comp = new System.Numerics.Complex(this.z1_rad, 0.0);
-            System.Numerics.Complex z2_1_comp = new System.Numerics.Complex(this.z2_rad, 0.0);
-            System.Numerics.Complex p0_1_comp = new System.Numerics.Complex(this.p0_rad, 0.0);
             System.Numerics.Complex p1_1_comp = new System.Numerics.Complex(this.p1_rad, 0.0);
-            System.Numerics.Complex p2_1_comp = new System.Numerics.Complex(this.p2_rad, 0.0);
             System.Numerics.Complex gain_1_comp = new System.Numerics.Complex(this.gain * this.p1_rad / (this.z0_rad * this.z1_rad), 0.0);
             Resp_Comp = s_comp * gain_1_comp;
             Resp_Comp = Resp_Comp * (s_value1 + z0_1_comp);
@@ -177,7 +172,6 @@ namespace Compensation_Design
                 System.Numerics.Complex z0_1_comp = new System.Numerics.Complex(this.z0_rad, 0.0);
                 System.Numerics.Complex z1_1_comp = new System.Numerics.Complex(this.z1_rad, 0.0);
                 System.Numerics.Complex z2_1_comp = new System.Numerics.Complex(this.z2_rad, 0.0);
-                System.Numerics.Complex p0_1_comp = new System.Numerics.Complex(this.p0_rad, 0.0);
                 System.Numerics.Complex p1_1_comp = new System.Numerics.Complex(this.p1_rad, 0.0);
                 System.Numerics.Complex p2_1_comp = new System.Numerics.Complex(this.p2_rad, 0.0);
                 System.Numerics.Complex gain_1_comp = new System.Numerics.Complex(this.gain * this.p1_rad * this.p2_rad / (this.z0_rad * this.z1_rad * this.z2_rad), 0.0);
@@ -287,7 +281,6 @@ namespace Compensation_Design
                 System.Numerics.Complex Fz0 = new System.Numerics.Complex(2 * PI * this.z0, 0.0);
                 System.Numerics.Complex Fz1 = new System.Numerics.Complex(2 * PI * this.z1, 0.0);
                 System.Numerics.Complex Fz2 = new System.Numerics.Complex(2 * PI * this.z2, 0.0);
-                System.Numerics.Complex Fp0 = new System.Numerics.Complex(2 * PI * this.p0, 0.0);
                 System.Numerics.Complex Fp1 = new System.Numerics.Complex(2 * PI * this.p1, 0.0);
                 System.Numerics.Complex Fp1Q = new System.Numerics.Complex(this.Q_p1, 0.0);
                 System.Numerics.Complex Fgain = new System.Numerics.Complex(this.gain / (this.z0_rad * this.z1_rad * this.z2_rad), 0.0);
@@ -428,8 +421,6 @@ namespace Compensation_Design
 
         public void LeadLag_Comp(int array_length, double[] Freq_Array, System.Numerics.Complex[] Frequency_Response_Comp, double Fswitch)
         {
-            System.Numerics.Complex s_comp = new System.Numerics.Complex(1.0, 0.0);
-            System.Numerics.Complex Resp_Comp = new System.Numerics.Complex(0.0, 0.0);
             for (int i = 0; i < array_length; i++)
             {
                 Frequency_Response_Comp[i] = get_LeadLagFreqResponse(Freq_Array[i]);
@@ -476,8 +467,6 @@ namespace Compensation_Design
         public void scalar_Comp(int array_length, double[] Freq_Array, System.Numerics.Complex[] Frequency_Response_Comp, double Fswitch)
         {
 
-            System.Numerics.Complex s_comp = new System.Numerics.Complex(1.0, 0.0);
-            System.Numerics.Complex Resp_Comp = new System.Numerics.Complex(0.0, 0.0);
             for (int i = 0; i < array_length; i++)
             {
                 // The response is flat and real at Kp for every frequency.
@@ -504,8 +493,6 @@ namespace Compensation_Design
                                   double Ki_9H, double wrc_9H,
                                    double gain, double z0)
         {
-            System.Numerics.Complex s_comp = new System.Numerics.Complex(1.0, 0.0);
-            System.Numerics.Complex Resp_Comp = new System.Numerics.Complex(0.0, 0.0);
             double wn_1H = 2 * pi * ACFreq * 1;
             double wn_3H = 2 * pi * ACFreq * 3;
             double wn_5H = 2 * pi * ACFreq * 5;
@@ -557,17 +544,13 @@ namespace Compensation_Design
         /// </summary>
         public void Notch_Filter(int array_length, double[] Freq_Array, System.Numerics.Complex[] Frequency_Response_Comp, double Fctrl, double c1, double c2, double notch_freq)
         {
-            System.Numerics.Complex s_comp = new System.Numerics.Complex(1.0, 0.0);
-            System.Numerics.Complex notch_1_comp = new System.Numerics.Complex(c1, 0.0);
-            System.Numerics.Complex notch_2_comp = new System.Numerics.Complex(c1, 0.0);
             // wn uses 6.28 while s uses 2*pi.
             System.Numerics.Complex notch_freq_comp = new System.Numerics.Complex(6.28 * notch_freq, 0.0);
 
             for (int i = 0; i < array_length; i++)
             {
                 System.Numerics.Complex s_value = new System.Numerics.Complex(0.0, 2 * pi * Freq_Array[i]);
-                System.Numerics.Complex Resp_notch = new System.Numerics.Complex(0.0, 0.0);
-                Resp_notch = System.Numerics.Complex.Divide((System.Numerics.Complex.Multiply(s_value, s_value) + System.Numerics.Complex.Multiply(s_value, System.Numerics.Complex.Multiply(notch_freq_comp, new System.Numerics.Complex(2 * c2, 0.0))) + System.Numerics.Complex.Multiply(notch_freq_comp, notch_freq_comp)),
+                System.Numerics.Complex Resp_notch = System.Numerics.Complex.Divide((System.Numerics.Complex.Multiply(s_value, s_value) + System.Numerics.Complex.Multiply(s_value, System.Numerics.Complex.Multiply(notch_freq_comp, new System.Numerics.Complex(2 * c2, 0.0))) + System.Numerics.Complex.Multiply(notch_freq_comp, notch_freq_comp)),
                                                 (System.Numerics.Complex.Multiply(s_value, s_value) + System.Numerics.Complex.Multiply(s_value, System.Numerics.Complex.Multiply(notch_freq_comp, new System.Numerics.Complex(2 * c1, 0.0))) + System.Numerics.Complex.Multiply(notch_freq_comp, notch_freq_comp)));
 
                 Frequency_Response_Comp[i] = System.Numerics.Complex.Multiply(Frequency_Response_Comp[i], System.Numerics.Complex.Multiply(Resp_notch, Resp_notch));
@@ -582,13 +565,11 @@ namespace Compensation_Design
         /// </summary>
         public void PI(int array_length, double[] Freq_Array, System.Numerics.Complex[] Frequency_Response_Comp, double Fctrl, double gain, double z0)
         {
-            System.Numerics.Complex s_comp = new System.Numerics.Complex(1.0, 0.0);
             System.Numerics.Complex Fz1Comp = new System.Numerics.Complex(z0, 0.0);
             for (int i = 0; i < array_length; i++)
             {
                 System.Numerics.Complex s_value = new System.Numerics.Complex(0.0, 2 * pi * Freq_Array[i]);
-                System.Numerics.Complex Resp_Comp = new System.Numerics.Complex(0.0, 0.0);
-                Resp_Comp = System.Numerics.Complex.Divide(System.Numerics.Complex.Multiply(new System.Numerics.Complex(gain, 0.0), (s_value + Fz1Comp)), s_value);
+                System.Numerics.Complex Resp_Comp = System.Numerics.Complex.Divide(System.Numerics.Complex.Multiply(new System.Numerics.Complex(gain, 0.0), (s_value + Fz1Comp)), s_value);
 
 
                 Frequency_Response_Comp[i] = Resp_Comp;
@@ -616,14 +597,13 @@ namespace Compensation_Design
 
         public void DCL_PI_C1_Comp(int array_length, double[] Freq_Array, System.Numerics.Complex[] Frequency_Response_Comp, double Fs)
         {
-            System.Numerics.Complex s_comp = new System.Numerics.Complex(1.0, 0.0);
             System.Numerics.Complex Resp_Comp = new System.Numerics.Complex(0.0, 0.0);
             for (int i = 0; i < array_length; i++)
             {
                 System.Numerics.Complex s_value = new System.Numerics.Complex(0.0, 2 * 3.14 * Freq_Array[i]);
                 System.Numerics.Complex Fz1 = new System.Numerics.Complex(this.z0_rad, 0.0);
                 System.Numerics.Complex Fgain = new System.Numerics.Complex(this.gain, 0.0);
-                Resp_Comp = Resp_Comp = System.Numerics.Complex.Multiply(Fgain, (s_value + Fz1));
+                Resp_Comp = System.Numerics.Complex.Multiply(Fgain, (s_value + Fz1));
                 Resp_Comp = System.Numerics.Complex.Divide(Resp_Comp, s_value);
                 Frequency_Response_Comp[i] = Resp_Comp;
             }
